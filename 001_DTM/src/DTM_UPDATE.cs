@@ -1,0 +1,1056 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace DTM
+{
+	public class DTM_UPDATE : Form
+	{
+		public delegate void UIString(string info);
+
+		public delegate void UIVoid();
+
+		public delegate void UIInt(int info);
+
+		public static string BinFilePath = "";
+
+		private cImageInfo binInfo;
+
+		public byte chip_type;
+
+		public byte chip_encrypted = 2;
+
+		private string strMessage = "test";
+
+		private object updatelock = new object();
+
+		private IContainer components;
+
+		private RichTextBox rtbLog;
+
+		private GroupBox groupBox1;
+
+		private Button btBrowse;
+
+		private ProgressBar pbFirmwareUpdate;
+
+		private Label label1;
+
+		private Button btUpdate;
+
+		private Label label2;
+
+		private TextBox tbFirmWarePath;
+
+		private TextBox tbCopyAddr;
+
+		private Label label3;
+
+		private CheckBox cbCopyMode;
+
+		public string StrMessage
+		{
+			get
+			{
+				return strMessage;
+			}
+			set
+			{
+				// Setting the message also appends it to the log.
+				strMessage = value;
+				UIUpdateRev();
+			}
+		}
+
+		public DTM_UPDATE()
+		{
+			InitializeComponent();
+			// Paired with Unsubscribe in FormClosing.
+			Global.eventAggregator.Subscribe(this);
+			base.Text = Global.dtm_update.strDis;
+		}
+
+		private void DfuForm_Load(object sender, EventArgs e)
+		{
+			tbFirmWarePath.Text = Global.usersets.dtm_para.strFirmWarePath;
+			if (Global.usersets.dtm_para.strFirmWarePath != "")
+			{
+				ShowBinInfo(Global.usersets.dtm_para.strFirmWarePath);
+			}
+			// Only tries to open the port when it is not already open.
+			if (!Global.dtm_update.CheckPortIsOpen() && !Global.dtm_update.OpenSeriaPort())
+			{
+				FwUpdateInfo("Open seria port fail ! \r\n");
+			}
+		}
+
+		private void DfuForm_FormClosing(object sender, FormClosingEventArgs e)
+		{
+			// Unsubscribes before closing the port.
+			Global.eventAggregator.Unsubscribe(this);
+			Global.dtm_update.CloseSeriaPort();
+		}
+
+		private void handleSysConfig(byte[] sysConfigInfo)
+		{
+			// Shown only for a reply of type 1 whose second byte has a zero low nibble and that is
+			// longer than 8 bytes. The stored Global.dfu.sysConfig is shown, not the array passed
+			// in.
+			if (sysConfigInfo[0] == 1)
+			{
+				int num = sysConfigInfo[1] & 0xF;
+				if (num == 0 && sysConfigInfo.Length > 8)
+				{
+					ShowSysConfigInfo(Global.dfu.sysConfig);
+				}
+			}
+		}
+
+		public void ShowSysConfigInfo(cSysConfig ConfigInfo)
+		{
+			string info = "****************************** System Config ****************************** \r\n";
+			string info2 = "";
+			info2 = "Config start addr:     " + ConfigInfo.addr.ToString("X2").PadLeft(8, '0') + "\r\n";
+			info += info2;
+			info2 = "Config len(D):         " + ConfigInfo.len + "\r\n";
+			info += info2;
+			FwUpdateInfo(info);
+			int num = 0;
+			foreach (cImageInfo listImageInfo in ConfigInfo.ListImageInfo)
+			{
+				// Entries without the pattern are logged as invalid but still advance the index,
+				// so numbers match list positions.
+				if (listImageInfo.u16Pattern == 18244)
+				{
+					info = "ImageInfo:  " + num;
+					info2 = "          Start Addr:" + listImageInfo.u32ImageInfoAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
+					info += info2;
+					info2 = "Pattern:               " + listImageInfo.u16Pattern.ToString("X2") + "\r\n";
+					info += info2;
+					info2 = "Version:               " + listImageInfo.u16Version.ToString("X2") + "\r\n";
+					info += info2;
+					info2 = "App Size(D):           " + listImageInfo.bootInfo.u32AppSize + "\r\n";
+					info += info2;
+					info2 = "Check Sum:             " + listImageInfo.bootInfo.u32CheckSum.ToString("X2").PadLeft(8, '0') + "\r\n";
+					info += info2;
+					info2 = "Load Addr:             " + listImageInfo.bootInfo.u32LoadAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
+					info += info2;
+					info2 = "Run Addr:              " + listImageInfo.bootInfo.u32RunAddr.ToString("X").PadLeft(8, '0') + "\r\n";
+					info += info2;
+					info2 = "SPI Access Mode:       " + listImageInfo.bootInfo.u32SpiAccessMode.ToString("X2") + "\r\n";
+					info += info2;
+					info2 = "Boot Config:           " + listImageInfo.bootInfo.u32BootConfig.ToString("X2") + "\r\n";
+					info += info2;
+					// Comment bytes are decoded as GB2312.
+					info2 = Encoding.GetEncoding("gb2312").GetString(listImageInfo.arrComments);
+					info2 = "Comments:              " + info2 + "\r\n";
+					info += info2;
+					info2 = "\r\n";
+					info += info2;
+				}
+				else
+				{
+					info = "ImageInfo: " + num + "        Invalid !";
+				}
+				num++;
+				FwUpdateInfo(info);
+				FwUpdateInfo("\r\n");
+				FwUpdateInfo("\r\n");
+			}
+		}
+
+		public void UpdateInfo(string info)
+		{
+			rtbLog.AppendText(info);
+			rtbLog.Select(rtbLog.Text.Length, 0);
+			rtbLog.ScrollToCaret();
+		}
+
+		public void FwUpdateInfo(string info)
+		{
+			UIString method = UpdateInfo;
+			Invoke(method, info);
+		}
+
+		public void ClearInfo()
+		{
+			rtbLog.Text = "";
+		}
+
+		public void FwClearInfo()
+		{
+			try
+			{
+				UIVoid method = ClearInfo;
+				Invoke(method);
+			}
+			catch (Exception e)
+			{
+				DebugCheck.WriteErrLog("FwClearInfo", e);
+			}
+		}
+
+		public void ProguessPro(int info)
+		{
+			pbFirmwareUpdate.Value = info;
+		}
+
+		public void FwUpdateProguess(int info)
+		{
+			UIInt method = ProguessPro;
+			Invoke(method, info);
+		}
+
+		public void UIUpdateRev()
+		{
+			try
+			{
+				// Re-enters itself on the UI thread when called from another thread.
+				if (InvokeRequired)
+				{
+					Invoke(new UIVoid(UIUpdateRev));
+					return;
+				}
+				rtbLog.AppendText(strMessage);
+				rtbLog.Select(rtbLog.Text.Length, 0);
+				rtbLog.ScrollToCaret();
+			}
+			catch (Exception e)
+			{
+				DebugCheck.WriteErrLog("UIUpdateRev", e);
+			}
+		}
+
+		private void btBrowse_Click(object sender, EventArgs e)
+		{
+			OpenFileDialog openFileDialog = new OpenFileDialog();
+			string text = "";
+			openFileDialog.Multiselect = false;
+			openFileDialog.Title = "请选择文件";
+			openFileDialog.Filter = "所有文件(*.*)|*.*";
+			if (openFileDialog.ShowDialog() == DialogResult.OK)
+			{
+				text = openFileDialog.FileName;
+				if ("" == text)
+				{
+					MessageBox.Show("Please select a correct file!");
+					return;
+				}
+			}
+			else
+			{
+				return;
+			}
+			if (!File.Exists(text))
+			{
+				MessageBox.Show("Please select a correct file!");
+				return;
+			}
+			FwClearInfo();
+			// The chosen path is saved to user settings and reloaded into the box on the next
+			// Load.
+			Global.usersets.dtm_para.strFirmWarePath = text;
+			UserSetPro.SaveSettings(Global.usersets);
+			ShowBinInfo(text);
+			tbFirmWarePath.Text = text;
+		}
+
+		private bool IspCheck()
+		{
+			bool result = false;
+			int i;
+			for (i = 0; i < 30; i++)
+			{
+				Thread.Sleep(100);
+				if (Global.ispCheck.bFindDev)
+				{
+					break;
+				}
+			}
+			if (i < 20)
+			{
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		private void btUpdate_Click(object sender, EventArgs e)
+		{
+			try
+			{
+				Global.usersets.dfucfg.protocol = 1;
+				Global.usersets.dfucfg.program_end_para = 1;
+				if (!Global.dtm_update.CheckPortIsOpen())
+				{
+					Global.dtm_update.OpenSeriaPort();
+				}
+				BinFilePath = tbFirmWarePath.Text;
+				// Pulses RTS high for 100 ms before ISP detection starts.
+				SeriaUpdate.SerialPortUpdate.RtsEnable = true;
+				Thread.Sleep(100);
+				SeriaUpdate.SerialPortUpdate.RtsEnable = false;
+				Global.ispCheck.bFindDev = false;
+				Global.ispCheck.StartIspCheck();
+				Global.ispCheck.ContinueSend();
+				// Each step needs the previous one: recovery before register access, and chip type
+				// chooses the flash clock routine. The encryption state must be known before the
+				// worker thread compares it. These steps run on the UI thread and block it while
+				// they wait.
+				if (!IspCheck())
+				{
+					FwUpdateInfo("IspCheck fail,please check uart connnection ! \r\n");
+				}
+				else if (!recorvery_chip())
+				{
+					FwUpdateInfo("Chip recorvery fail ! \r\n");
+				}
+				else if (!get_chip_type(ref chip_type))
+				{
+					FwUpdateInfo("Get chip type fail ! \r\n");
+				}
+				else if (!set_flash_clk(chip_type))
+				{
+					FwUpdateInfo("Set flash visit speed fail ! \r\n");
+				}
+				else if (!check_chip_enc(ref chip_encrypted))
+				{
+					FwUpdateInfo("Check chip enc station fail ! \r\n");
+				}
+				else if (!File.Exists(BinFilePath))
+				{
+					FwUpdateInfo("Firmware file not exist ! \r\n");
+				}
+				else
+				{
+					// The frame transfer runs off the UI thread; all log and progress output goes
+					// through Invoke.
+					Thread thread = new Thread(FWUpdatePro);
+					thread.Start();
+				}
+			}
+			catch (Exception e2)
+			{
+				DebugCheck.WriteErrLog("btFW_Update_Click", e2);
+			}
+		}
+
+		public void ShowBinInfo(string filePath)
+		{
+			if (!File.Exists(filePath))
+			{
+				return;
+			}
+			// Reads the whole file into memory. An unrecognised pattern returns early and keeps
+			// the previous binInfo.
+			FileStream fileStream = new FileStream(filePath, FileMode.Open);
+			BinaryReader binaryReader = new BinaryReader(fileStream);
+			long length = fileStream.Length;
+			byte[] array = new byte[length];
+			array = binaryReader.ReadBytes((int)length);
+			fileStream.Close();
+			byte b = BinEncryptedCheck(array);
+			switch (b)
+			{
+			case 1:
+				FwUpdateInfo("firmware encrypted \r\n");
+				binInfo = GetBinInfo(array, bEncrypted: true);
+				break;
+			case 2:
+				FwUpdateInfo("firmware unencrypted \r\n");
+				binInfo = GetBinInfo(array, bEncrypted: false);
+				break;
+			default:
+				FwUpdateInfo("unkown firmware , pattern error! \r\n");
+				return;
+			}
+			// The parsed trailer is shared through Global.dfu.binInfo.
+			Global.dfu.binInfo = binInfo;
+			FwUpdateInfo(binInfo.ToString());
+		}
+
+		public void ShowBinInfo(cBinInfo binInfo)
+		{
+			string text = "";
+			string text2 = "";
+			// Fields are printed only when the signature matches the expected pattern.
+			if (binInfo.u16Signature == 18244)
+			{
+				text2 = "  Signature:          " + binInfo.u16Signature.ToString("X2") + "\r\n";
+				text += text2;
+				text2 = "  Image Version:      " + binInfo.u16ImageVersion.ToString("X2").PadLeft(4, '0') + "\r\n";
+				text += text2;
+				text2 = "  Image Size(D):      " + binInfo.u32ImageSize + "\r\n";
+				text += text2;
+				text2 = "  Image Check Sum:    " + binInfo.u32ImageCheckSum.ToString("X2").PadLeft(8, '0') + "\r\n";
+				text += text2;
+				text2 = "  Start Save Address: " + binInfo.u32SaveAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
+				text += text2;
+				text2 = "  Start Run Address:  " + binInfo.u32RunAddr.ToString("X").PadLeft(8, '0') + "\r\n";
+				text += text2;
+				text2 = "  Xip cmd:            " + binInfo.u32XipRun.ToString("X2").PadLeft(8, '0') + "\r\n";
+				text += text2;
+				text2 = "  Misc Info:          " + binInfo.u32MiscInfo.ToString("X2").PadLeft(8, '0') + "\r\n";
+				text += text2;
+				text2 = Encoding.GetEncoding("gb2312").GetString(binInfo.arrayComents);
+				text2 = "  coments:            " + text2;
+				text += text2;
+			}
+			else
+			{
+				text = "  BinInfo err,Pattern err! \r\n";
+			}
+			FwUpdateInfo(text);
+			FwUpdateInfo("\r\n");
+			FwUpdateInfo("\r\n");
+			FwUpdateInfo("\r\n");
+		}
+
+		public cImageInfo GetBinInfo(byte[] binArray, bool bEncrypted)
+		{
+			cImageInfo cImageInfo = new cImageInfo();
+			byte[] array = new byte[48];
+			int num = 0;
+			if (bEncrypted)
+			{
+				for (int i = 0; i < 48; i++)
+				{
+					array[num++] = binArray[binArray.Length - 48 - 856 + i];
+				}
+			}
+			else
+			{
+				for (int j = 0; j < 48; j++)
+				{
+					array[num++] = binArray[binArray.Length - 48 + j];
+				}
+			}
+			cImageInfo.u16Pattern = (ushort)(array[0] | (array[1] << 8));
+			cImageInfo.u16Version = (ushort)(array[2] | (array[3] << 8));
+			cImageInfo.bootInfo.u32AppSize = (uint)(array[4] | (array[5] << 8) | (array[6] << 16) | (array[7] << 24));
+			cImageInfo.bootInfo.u32CheckSum = (uint)(array[8] | (array[9] << 8) | (array[10] << 16) | (array[11] << 24));
+			cImageInfo.bootInfo.u32LoadAddr = (uint)(array[12] | (array[13] << 8) | (array[14] << 16) | (array[15] << 24));
+			cImageInfo.bootInfo.u32RunAddr = (uint)(array[16] | (array[17] << 8) | (array[18] << 16) | (array[19] << 24));
+			cImageInfo.bootInfo.u32SpiAccessMode = (uint)(array[20] | (array[21] << 8) | (array[22] << 16) | (array[23] << 24));
+			cImageInfo.bootInfo.u32BootConfig = (uint)(array[24] | (array[25] << 8) | (array[26] << 16) | (array[27] << 24));
+			num = 0;
+			while (num < 12)
+			{
+				cImageInfo.arrComments[num] = array[28 + num];
+				num++;
+			}
+			return cImageInfo;
+		}
+
+		public byte BinEncryptedCheck(byte[] binArray)
+		{
+			string text = "";
+			int num = binArray.Length - 48;
+			if ((num = binArray.Length - 48) > 0)
+			{
+				if ((ushort)(binArray[num] | (binArray[num + 1] << 8)) == 18244)
+				{
+					return 2;
+				}
+				if (binArray.Length - 48 - 856 > 0)
+				{
+					num = binArray.Length - 48 - 856;
+					if ((ushort)(binArray[num] | (binArray[num + 1] << 8)) == 18244)
+					{
+						return 1;
+					}
+					FwUpdateInfo("unkown firmware,pattern err: \r\n");
+					text = StringPro.GetArrayLog(binArray);
+					FwUpdateInfo(text);
+					return byte.MaxValue;
+				}
+				FwUpdateInfo("unkown firmware,pattern err: \r\n");
+				text = StringPro.GetArrayLog(binArray);
+				FwUpdateInfo(text);
+				return byte.MaxValue;
+			}
+			FwUpdateInfo("unkown firmware,pattern err: \r\n");
+			text = StringPro.GetArrayLog(binArray);
+			FwUpdateInfo(text);
+			return byte.MaxValue;
+		}
+
+		private void GetFrameInfo(long totalLen, ref uint frameNum, ref int firstLen, ref int lastLen)
+		{
+			int num = 1024;
+			if (totalLen % num == 0L)
+			{
+				frameNum = (uint)(totalLen / num);
+				firstLen = num;
+				lastLen = num;
+				return;
+			}
+			frameNum = (uint)(totalLen / num) + 1u;
+			firstLen = num;
+			lastLen = (int)(totalLen % num);
+		}
+
+		public void FWUpdatePro()
+		{
+			lock (updatelock)
+			{
+				byte[] array = null;
+				long num = 0L;
+				byte[] array2 = null;
+				array = FilePro.BinFileRead(BinFilePath);
+				num = array.Length;
+				int firstLen = 0;
+				int lastLen = 0;
+				uint frameNum = 0u;
+				GetFrameInfo(num, ref frameNum, ref firstLen, ref lastLen);
+				// Images of 1024 bytes or less give 0 or 1 frame and are rejected here.
+				if (frameNum < 2u)
+				{
+					FwUpdateInfo("firmware size err !  bin size: " + num + "\r\n");
+					return;
+				}
+				int num2 = 300;
+				FwUpdateInfo("ProgramStart...bin size : " + num + "\r\n");
+				Thread.Sleep(num2);
+				byte b = BinEncryptedCheck(array);
+				switch (b)
+				{
+				case 1:
+					array2 = Global.dfu.ProgramStartFrameBuild(array, bEncrypted: true);
+					break;
+				case 2:
+					array2 = Global.dfu.ProgramStartFrameBuild(array, bEncrypted: false);
+					break;
+				default:
+					FwUpdateInfo("firmware update failed, pattern error ! \r\n");
+					return;
+				}
+				// chip_encrypted uses the same codes as BinEncryptedCheck (1 encrypted, 2 not), so
+				// the file and chip must agree before anything is written.
+				if (chip_encrypted != b)
+				{
+					FwUpdateInfo(string.Format("Firmware enc station {0} can not match chip enc station{1} ! \r\n", b.ToString("X2"), chip_encrypted.ToString("X2")));
+					return;
+				}
+				FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
+				Global.dtm_update.SendPureData(array2, 0, array2.Length);
+				Global.dtm_update.AckStation = 0u;
+				if (!WaitAckPro(3u, array2, 100u))
+				{
+					FwUpdateInfo("ProgramStart ack err !\r\n");
+					return;
+				}
+				if (Global.reSendFlagA)
+				{
+					FwUpdateInfo("Send data twice !\r\n");
+				}
+				FwUpdateInfo("PROGRAM_FLASH... \r\n");
+				for (int i = 0; i < frameNum; i++)
+				{
+					if (i != frameNum - 1)
+					{
+						array2 = Global.dfu.ProgramFlashFrameBuild(array, (uint)(i * 1024), firstLen);
+					}
+					else
+					{
+						array2 = Global.dfu.ProgramFlashFrameBuild(array, (uint)(i * 1024), lastLen);
+					}
+					FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
+					Global.dtm_update.SendPureData(array2, 0, array2.Length);
+					Global.dtm_update.AckStation = 0u;
+					if (!WaitAckPro(1u, array2, 100u))
+					{
+						FwUpdateInfo("PROGRAM_FLASH ack err !\r\n");
+						FwUpdateProguess(0);
+						return;
+					}
+					Thread.Sleep(20);
+					// For 3 frames this gives 33, 66 and 100.
+					int num3 = (int)((long)(100 * (i + 1)) / (long)frameNum);
+					if (num3 > 100)
+					{
+						num3 = 100;
+					}
+					FwUpdateProguess(num3);
+				}
+				array2 = Global.dfu.ProgramEndFrameBuild(array, 1);
+				FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
+				Global.dtm_update.SendPureData(array2, 0, array2.Length);
+				Global.dtm_update.AckStation = 0u;
+				if (!WaitAckPro(5u, array2, 100u))
+				{
+					FwUpdateInfo("GetProgramEnd ack err !\r\n");
+					FwUpdateProguess(0);
+				}
+				else
+				{
+					if (Global.reSendFlagA)
+					{
+						FwUpdateInfo("Send data twice !\r\n");
+					}
+					FwUpdateInfo("FirmWarre update complete \r\n");
+					FwUpdateProguess(0);
+				}
+			}
+		}
+
+		private bool read_reg(uint addr, ref uint reg_val)
+		{
+			Global.RegValue = 0u;
+			byte[] array = Global.dfu.RegReadFrameBuild(addr);
+			if (array == null)
+			{
+				return false;
+			}
+			string arrayLog = StringPro.GetArrayLog(array);
+			arrayLog = "Read reg \r\nSend :" + arrayLog;
+			FwUpdateInfo(arrayLog);
+			Global.dtm_update.SendPureData(array, 0, array.Length);
+			Global.dtm_update.AckStation = 0u;
+			uint num = 0u;
+			while (Global.dtm_update.AckStation != 28)
+			{
+				num++;
+				Thread.Sleep(1);
+				if (num >= 1000)
+				{
+					return false;
+				}
+			}
+			reg_val = Global.RegValue;
+			FwUpdateInfo("Recv:  " + Global.dtm_update.arrSync.CurMsg);
+			return true;
+		}
+
+		private bool write_reg(uint addr, uint reg_val, bool bNeedAck)
+		{
+			byte[] array = Global.dfu.RegWriteFrameBuild(addr, reg_val);
+			if (array == null)
+			{
+				return false;
+			}
+			string arrayLog = StringPro.GetArrayLog(array);
+			arrayLog = "Write reg \r\nSend :" + arrayLog;
+			FwUpdateInfo(arrayLog);
+			Global.dtm_update.SendPureData(array, 0, array.Length);
+			Global.dtm_update.AckStation = 0u;
+			uint num = 0u;
+			while (Global.dtm_update.AckStation != 28)
+			{
+				num++;
+				Thread.Sleep(1);
+				// On timeout, a write that does not need an ack still counts as success.
+				if (num >= 1500)
+				{
+					if (!bNeedAck)
+					{
+						return true;
+					}
+					return false;
+				}
+			}
+			FwUpdateInfo("Recv:  " + Global.dtm_update.arrSync.CurMsg);
+			return true;
+		}
+
+		public bool program_start(byte[] firmware)
+		{
+			byte[] array = null;
+			byte b = BinEncryptedCheck(firmware);
+			switch (b)
+			{
+			case 1:
+				array = Global.dfu.ProgramStartFrameBuild(firmware, bEncrypted: true);
+				break;
+			case 2:
+				array = Global.dfu.ProgramStartFrameBuild(firmware, bEncrypted: false);
+				break;
+			default:
+				return false;
+			}
+			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
+			Global.dtm_update.SendPureData(array, 0, array.Length);
+			Global.dtm_update.AckStation = 0u;
+			uint num = 0u;
+			// Ack 3 answers the start frame, 1 a flash frame and 5 the end frame; each wait allows
+			// about 1500 polls.
+			while (Global.dtm_update.AckStation != 3)
+			{
+				num++;
+				Thread.Sleep(1);
+				if (num >= 1500)
+				{
+					return false;
+				}
+			}
+			FwUpdateInfo("Recv:  " + Global.dtm_update.arrSync.CurMsg);
+			return true;
+		}
+
+		public bool program_flash(byte[] binArray, uint offset, int len)
+		{
+			byte[] array = null;
+			array = Global.dfu.ProgramFlashFrameBuild(binArray, offset, len);
+			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
+			Global.dtm_update.SendPureData(array, 0, array.Length);
+			Global.dtm_update.AckStation = 0u;
+			uint num = 0u;
+			while (Global.dtm_update.AckStation != 1)
+			{
+				num++;
+				Thread.Sleep(1);
+				if (num >= 1500)
+				{
+					return false;
+				}
+			}
+			FwUpdateInfo("Recv:  " + Global.dtm_update.arrSync.CurMsg);
+			return true;
+		}
+
+		public bool program_end(byte[] firmWareArr, byte end_para)
+		{
+			byte[] array = null;
+			array = Global.dfu.ProgramEndFrameBuild(firmWareArr, end_para);
+			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
+			Global.dtm_update.SendPureData(array, 0, array.Length);
+			Global.dtm_update.AckStation = 0u;
+			uint num = 0u;
+			while (Global.dtm_update.AckStation != 5)
+			{
+				num++;
+				Thread.Sleep(1);
+				if (num >= 1500)
+				{
+					return false;
+				}
+			}
+			FwUpdateInfo("Recv:  " + Global.dtm_update.arrSync.CurMsg);
+			return true;
+		}
+
+		public bool read_all_efuse(ref byte[] arr_efuse)
+		{
+			string addr = "0";
+			string len = "512";
+			byte[] array = Global.dfu.EfuseReadFrameBuild(addr, len);
+			if (array == null)
+			{
+				return false;
+			}
+			FwUpdateInfo("Read Efuse \r\nSend :" + StringPro.GetArrayLog(array));
+			Global.dtm_update.SendPureData(array, 0, array.Length);
+			Global.dtm_update.AckStation = 0u;
+			uint num = 0u;
+			while (Global.dtm_update.AckStation != 22)
+			{
+				num++;
+				Thread.Sleep(1);
+				if (num >= 1500)
+				{
+					return false;
+				}
+			}
+			// The length is checked only after the exchange, and exactly 512 bytes are copied from
+			// payload offset 6.
+			if (arr_efuse.Length != 512)
+			{
+				return false;
+			}
+			for (int i = 0; i < arr_efuse.Length; i++)
+			{
+				arr_efuse[i] = Global.dtm_update.arrSync.payloadbuf[i + 6];
+			}
+			FwUpdateInfo("Recv:  " + Global.dtm_update.arrSync.CurMsg);
+			return true;
+		}
+
+		public bool recorvery_chip()
+		{
+			byte[] array = Global.dfu.DevResumeFrameBuild();
+			if (array == null)
+			{
+				return false;
+			}
+			FwUpdateInfo("Recorvery chip \r\nSend :" + StringPro.GetArrayLog(array));
+			// AckStation is cleared before sending here, so an early reply is not overwritten.
+			Global.dtm_update.AckStation = 0u;
+			Global.dtm_update.SendPureData(array, 0, array.Length);
+			uint num = 0u;
+			while (Global.dtm_update.AckStation != 38)
+			{
+				num++;
+				Thread.Sleep(1);
+				if (num >= 1500)
+				{
+					return false;
+				}
+			}
+			FwUpdateInfo("Recv:  " + Global.dtm_update.arrSync.CurMsg);
+			return true;
+		}
+
+		public bool check_chip_enc(ref byte Enc)
+		{
+			bool result = false;
+			byte[] arr_efuse = new byte[512];
+			if (!read_all_efuse(ref arr_efuse))
+			{
+				result = false;
+				Enc = byte.MaxValue;
+				return result;
+			}
+			if (arr_efuse[338] + arr_efuse[336] > 0)
+			{
+				Enc = 1;
+			}
+			else
+			{
+				Enc = 2;
+			}
+			result = true;
+			return result;
+		}
+
+		public bool get_chip_type(ref byte chiptype)
+		{
+			bool result = false;
+			uint reg_val = 0u;
+			if (!read_reg(282628u, ref reg_val))
+			{
+				chiptype = 0;
+				return false;
+			}
+			// Only these two register values are accepted. Any other value returns false with
+			// chiptype 0.
+			switch (reg_val)
+			{
+			case 2952u:
+				chiptype = 0;
+				result = true;
+				break;
+			case 2953085178u:
+				chiptype = 1;
+				result = true;
+				break;
+			default:
+				chiptype = 0;
+				result = false;
+				break;
+			}
+			return result;
+		}
+
+		public bool set_flash_clk(byte chip_type)
+		{
+			bool result = false;
+			// Unknown chip types return false, which stops the update.
+			switch (chip_type)
+			{
+			case 0:
+				result = set_flash_clk_c4();
+				break;
+			case 1:
+				result = set_flash_clk_bali();
+				break;
+			}
+			return result;
+		}
+
+		public bool set_flash_clk_c4()
+		{
+			uint reg_val = 0u;
+			if (!read_reg(2684404996u, ref reg_val))
+			{
+				return false;
+			}
+			// The mask clears bits 18 to 20 and then sets only bit 19, keeping all other bits as
+			// read.
+			reg_val = ((reg_val & 4293132287u) | 0x80000u);
+			if (!write_reg(2684404996u, reg_val, bNeedAck: true))
+			{
+				return false;
+			}
+			return true;
+		}
+
+		public bool set_flash_clk_bali()
+		{
+			uint reg_val = 0u;
+			if (!read_reg(2684395532u, ref reg_val))
+			{
+				return false;
+			}
+			// Clears the low 3 bits and sets the field to 2.
+			reg_val = ((reg_val & 0xFFFFFFF8u) | 2u);
+			if (!write_reg(2684395532u, reg_val, bNeedAck: true))
+			{
+				return false;
+			}
+			return true;
+		}
+
+		private bool WaitAckPro(uint WantAckValue, byte[] ResendDataArr, uint waitCnt)
+		{
+			uint num = 0u;
+			uint num2 = 0u;
+			Global.reSendFlagA = false;
+			num2 = ((waitCnt >= 5) ? waitCnt : 5u);
+			while (Global.dtm_update.AckStation != WantAckValue)
+			{
+				Thread.Sleep(100);
+				num++;
+				if (num <= num2)
+				{
+					continue;
+				}
+				Global.reSendFlagA = true;
+				Global.dtm_update.SendPureData(ResendDataArr, 0, ResendDataArr.Length);
+				num = 0u;
+				Thread.Sleep(20);
+				while (Global.dtm_update.AckStation != WantAckValue)
+				{
+					Thread.Sleep(100);
+					num++;
+					if (num > 3)
+					{
+						return false;
+					}
+				}
+				break;
+			}
+			return true;
+		}
+
+		private void cbCopyMode_CheckedChanged(object sender, EventArgs e)
+		{
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			this.rtbLog = new System.Windows.Forms.RichTextBox();
+			this.groupBox1 = new System.Windows.Forms.GroupBox();
+			this.btBrowse = new System.Windows.Forms.Button();
+			this.pbFirmwareUpdate = new System.Windows.Forms.ProgressBar();
+			this.label1 = new System.Windows.Forms.Label();
+			this.btUpdate = new System.Windows.Forms.Button();
+			this.label2 = new System.Windows.Forms.Label();
+			this.tbFirmWarePath = new System.Windows.Forms.TextBox();
+			this.cbCopyMode = new System.Windows.Forms.CheckBox();
+			this.label3 = new System.Windows.Forms.Label();
+			this.tbCopyAddr = new System.Windows.Forms.TextBox();
+			this.groupBox1.SuspendLayout();
+			this.SuspendLayout();
+			this.rtbLog.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
+			this.rtbLog.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.rtbLog.Location = new System.Drawing.Point(0, 0);
+			this.rtbLog.Name = "rtbLog";
+			this.rtbLog.ScrollBars = System.Windows.Forms.RichTextBoxScrollBars.Vertical;
+			this.rtbLog.Size = new System.Drawing.Size(599, 331);
+			this.rtbLog.TabIndex = 9;
+			this.rtbLog.Text = "";
+			this.groupBox1.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
+			this.groupBox1.Controls.Add(this.tbCopyAddr);
+			this.groupBox1.Controls.Add(this.label3);
+			this.groupBox1.Controls.Add(this.cbCopyMode);
+			this.groupBox1.Controls.Add(this.btBrowse);
+			this.groupBox1.Controls.Add(this.pbFirmwareUpdate);
+			this.groupBox1.Controls.Add(this.label1);
+			this.groupBox1.Controls.Add(this.btUpdate);
+			this.groupBox1.Controls.Add(this.label2);
+			this.groupBox1.Controls.Add(this.tbFirmWarePath);
+			this.groupBox1.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.groupBox1.Location = new System.Drawing.Point(0, 331);
+			this.groupBox1.Name = "groupBox1";
+			this.groupBox1.Size = new System.Drawing.Size(599, 126);
+			this.groupBox1.TabIndex = 10;
+			this.groupBox1.TabStop = false;
+			this.btBrowse.Location = new System.Drawing.Point(512, 59);
+			this.btBrowse.Name = "btBrowse";
+			this.btBrowse.Size = new System.Drawing.Size(75, 23);
+			this.btBrowse.TabIndex = 5;
+			this.btBrowse.Text = "Browse";
+			this.btBrowse.UseVisualStyleBackColor = true;
+			this.btBrowse.Click += new System.EventHandler(btBrowse_Click);
+			this.pbFirmwareUpdate.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
+			this.pbFirmwareUpdate.Location = new System.Drawing.Point(94, 95);
+			this.pbFirmwareUpdate.Name = "pbFirmwareUpdate";
+			this.pbFirmwareUpdate.Size = new System.Drawing.Size(412, 23);
+			this.pbFirmwareUpdate.TabIndex = 7;
+			this.label1.AutoSize = true;
+			this.label1.Location = new System.Drawing.Point(14, 66);
+			this.label1.Name = "label1";
+			this.label1.Size = new System.Drawing.Size(77, 12);
+			this.label1.TabIndex = 1;
+			this.label1.Text = "FirmWarePath";
+			this.btUpdate.Location = new System.Drawing.Point(512, 95);
+			this.btUpdate.Name = "btUpdate";
+			this.btUpdate.Size = new System.Drawing.Size(75, 23);
+			this.btUpdate.TabIndex = 6;
+			this.btUpdate.Text = "Update";
+			this.btUpdate.UseVisualStyleBackColor = true;
+			this.btUpdate.Click += new System.EventHandler(btUpdate_Click);
+			this.label2.AutoSize = true;
+			this.label2.Location = new System.Drawing.Point(5, 102);
+			this.label2.Name = "label2";
+			this.label2.Size = new System.Drawing.Size(89, 12);
+			this.label2.TabIndex = 2;
+			this.label2.Text = "UpdateProgress";
+			this.tbFirmWarePath.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
+			this.tbFirmWarePath.Location = new System.Drawing.Point(94, 60);
+			this.tbFirmWarePath.Name = "tbFirmWarePath";
+			this.tbFirmWarePath.Size = new System.Drawing.Size(412, 21);
+			this.tbFirmWarePath.TabIndex = 3;
+			this.cbCopyMode.AutoSize = true;
+			this.cbCopyMode.Location = new System.Drawing.Point(94, 32);
+			this.cbCopyMode.Name = "cbCopyMode";
+			this.cbCopyMode.Size = new System.Drawing.Size(72, 16);
+			this.cbCopyMode.TabIndex = 8;
+			this.cbCopyMode.Text = "CopyMode";
+			this.cbCopyMode.UseVisualStyleBackColor = true;
+			this.cbCopyMode.CheckedChanged += new System.EventHandler(cbCopyMode_CheckedChanged);
+			this.label3.AutoSize = true;
+			this.label3.Location = new System.Drawing.Point(245, 33);
+			this.label3.Name = "label3";
+			this.label3.Size = new System.Drawing.Size(107, 12);
+			this.label3.TabIndex = 9;
+			this.label3.Text = "Copy Address(0x):";
+			this.tbCopyAddr.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
+			this.tbCopyAddr.Location = new System.Drawing.Point(358, 27);
+			this.tbCopyAddr.Name = "tbCopyAddr";
+			this.tbCopyAddr.Size = new System.Drawing.Size(100, 21);
+			this.tbCopyAddr.TabIndex = 10;
+			this.tbCopyAddr.Text = "01040000";
+			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 12f);
+			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
+			base.ClientSize = new System.Drawing.Size(599, 457);
+			base.Controls.Add(this.rtbLog);
+			base.Controls.Add(this.groupBox1);
+			base.DoubleBuffered = true;
+			base.Name = "DTM_UPDATE";
+			this.Text = "FirmWareUpdate";
+			base.FormClosing += new System.Windows.Forms.FormClosingEventHandler(DfuForm_FormClosing);
+			this.groupBox1.ResumeLayout(false);
+			this.groupBox1.PerformLayout();
+			this.ResumeLayout(false);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace DTM
+{
+    /// <summary>
+    /// Has no members, so it holds no state or behaviour.
+    /// </summary>
+    public class ReadMe
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace DTM
+{
+    public class cGdLog
+    {
+        public cGdLog()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MeltaTec
+{
+    public class ExcelInterfaceEx
+    {
+        public ExcelInterfaceEx()
+        {
+        }
+    } 
+}
