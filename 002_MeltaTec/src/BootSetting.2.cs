@@ -11,7 +11,7 @@ namespace MeltaTec
     /// <summary>
     /// Basic setting structure, the length must be 64 bytes.
     /// </summary>
-    public class BootSetting
+    public partial class BootSetting
     {
         public UInt32 Pattern;
         public UInt32 LoadAddr;	// boot application load to ram address

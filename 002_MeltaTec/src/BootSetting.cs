@@ -131,7 +131,7 @@ namespace MeltaTec
     /// <summary>
     /// Builds the boot setting block that pairs the XIP and GPIO settings.
     /// </summary>
-    public class BootSetting
+    public partial class BootSetting
     {
         public XIPsetting xipSet;
         public GpioSetting gpioSet;
@@ -150,10 +150,10 @@ namespace MeltaTec
             xipSet.userid = 0x00;
         }
         /// <summary>
-        /// Hides object.ToString and returns bytes, not text. It uses a 512 KiB XIP range from the
-        /// current start address, with the reset pulled up.
+        /// Returns the block as bytes (the text form is ToString). It uses a 512 KiB XIP range from
+        /// the current start address, with the reset pulled up.
         /// </summary>
-        public new byte[] ToString()
+        public byte[] ToArr()
         {
             xipSet = new XIPsetting();
             byte[] arrRet = xipSet.setByteArray(512 * 1024, false);

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
-using MeltaTec.Ble;
 
 namespace MeltaTec
 {

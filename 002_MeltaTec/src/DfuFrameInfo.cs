@@ -1,13 +1,13 @@
-namespace DTM
+namespace MeltaTec
 {
-    public class cDfuFrameInfo
+    public class DfuFrameInfo
     {
         public ushort cmd_type;
         public ushort data_len;
         public byte[] arrayData;
         public ushort check_sum;
 
-        public cDfuFrameInfo(ushort datalen)
+        public DfuFrameInfo(ushort datalen)
         {
             cmd_type = 0;
             data_len = datalen;
@@ -29,7 +29,7 @@ namespace DTM
         /// data_len data bytes and a 2-byte checksum, 8 bytes of overhead in all; data_len 4 means
         /// a 12-byte frame.
         /// </summary>
-        public cDfuFrameInfo(byte[] arrFrame)
+        public DfuFrameInfo(byte[] arrFrame)
         {
             if (arrFrame.Length < 8)
             {
@@ -58,7 +58,7 @@ namespace DTM
            }
          }
 
-        public cDfuFrameInfo()
+        public DfuFrameInfo()
         {
             cmd_type = 0;
             data_len = 0;

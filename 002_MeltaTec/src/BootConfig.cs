@@ -1,11 +1,11 @@
 using System;
 
-namespace DTM
+namespace MeltaTec
 {
     /// <summary>
     /// Boot configuration bit fields decoded from a 32-bit word; bits above bit 9 are ignored.
     /// </summary>
-    public class cBootConfig
+    public class BootConfig
     {
 
         public Byte xqspi_speed;
@@ -14,7 +14,7 @@ namespace DTM
         public Byte check_image;
         public Byte boot_delay;
 
-        public cBootConfig()
+        public BootConfig()
         {
             xqspi_speed = 0;
             code_copy_mode = 0;
@@ -23,7 +23,7 @@ namespace DTM
             boot_delay = 0;
         }
 
-        public cBootConfig(UInt32 bootcfg)
+        public BootConfig(UInt32 bootcfg)
         {
             xqspi_speed = (Byte)(bootcfg & 15);
             code_copy_mode = (Byte)((bootcfg >> 4) & 1);
