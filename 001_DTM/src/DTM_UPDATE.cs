@@ -1,4 +1,5 @@
 using System;
+using MeltaTec;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
@@ -524,10 +525,10 @@ namespace DTM
 				switch (b)
 				{
 				case 1:
-					array2 = Global.dfu.ProgramStartFrameBuild(array, bEncrypted: true);
+					array2 = Global.dfu.ProgramStartFrameBuild(array, bEncrpted: true);
 					break;
 				case 2:
-					array2 = Global.dfu.ProgramStartFrameBuild(array, bEncrypted: false);
+					array2 = Global.dfu.ProgramStartFrameBuild(array, bEncrpted: false);
 					break;
 				default:
 					FwUpdateInfo("firmware update failed, pattern error ! \r\n");
@@ -668,10 +669,10 @@ namespace DTM
 			switch (b)
 			{
 			case 1:
-				array = Global.dfu.ProgramStartFrameBuild(firmware, bEncrypted: true);
+				array = Global.dfu.ProgramStartFrameBuild(firmware, bEncrpted: true);
 				break;
 			case 2:
-				array = Global.dfu.ProgramStartFrameBuild(firmware, bEncrypted: false);
+				array = Global.dfu.ProgramStartFrameBuild(firmware, bEncrpted: false);
 				break;
 			default:
 				return false;

@@ -1,4 +1,5 @@
 using System;
+using MeltaTec;
 
 
 using System.Diagnostics;

@@ -1,4 +1,5 @@
 using System;
+using MeltaTec;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO.Ports;

@@ -1,3 +1,4 @@
+global using cDfuFrameInfo = MeltaTec.DfuFrameInfo;
 using System;
 using System.Windows.Forms;
 

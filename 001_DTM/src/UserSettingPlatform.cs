@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using EventAggregation;
 using System.IO.Ports;
-using DevComponents.DotNetBar;
 using System.Security.AccessControl;
 
 namespace DTM

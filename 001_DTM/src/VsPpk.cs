@@ -4,10 +4,8 @@ using System.Xml;
 using System.Management;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using DTM.Properties;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using DevComponents.DotNetBar;
 using MeltaTec;
 namespace DTM
 {

@@ -1,3 +1,5 @@
+using MeltaTec;
+
 namespace DTM
 {
     /// <summary>
