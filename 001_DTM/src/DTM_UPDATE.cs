@@ -273,7 +273,7 @@ namespace DTM
 					break;
 				}
 			}
-			if (i < 20)
+			if (i < 30)
 			{
 				result = true;
 			}
@@ -333,7 +333,8 @@ namespace DTM
 				else
 				{
 					// The frame transfer runs off the UI thread; all log and progress output goes
-					// through Invoke.
+					// through Invoke. The image sent is the one described to the frame builders.
+					ShowBinInfo(BinFilePath);
 					Thread thread = new Thread(FWUpdatePro);
 					thread.Start();
 				}
@@ -542,8 +543,8 @@ namespace DTM
 					return;
 				}
 				FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
-				Global.dtm_update.SendPureData(array2, 0, array2.Length);
 				Global.dtm_update.AckStation = 0u;
+				Global.dtm_update.SendPureData(array2, 0, array2.Length);
 				if (!WaitAckPro(3u, array2, 100u))
 				{
 					FwUpdateInfo("ProgramStart ack err !\r\n");
@@ -565,8 +566,8 @@ namespace DTM
 						array2 = Global.dfu.ProgramFlashFrameBuild(array, (uint)(i * 1024), lastLen);
 					}
 					FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
-					Global.dtm_update.SendPureData(array2, 0, array2.Length);
 					Global.dtm_update.AckStation = 0u;
+					Global.dtm_update.SendPureData(array2, 0, array2.Length);
 					if (!WaitAckPro(1u, array2, 100u))
 					{
 						FwUpdateInfo("PROGRAM_FLASH ack err !\r\n");
@@ -584,8 +585,8 @@ namespace DTM
 				}
 				array2 = Global.dfu.ProgramEndFrameBuild(array, 1);
 				FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
-				Global.dtm_update.SendPureData(array2, 0, array2.Length);
 				Global.dtm_update.AckStation = 0u;
+				Global.dtm_update.SendPureData(array2, 0, array2.Length);
 				if (!WaitAckPro(5u, array2, 100u))
 				{
 					FwUpdateInfo("GetProgramEnd ack err !\r\n");
@@ -614,8 +615,8 @@ namespace DTM
 			string arrayLog = StringPro.GetArrayLog(array);
 			arrayLog = "Read reg \r\nSend :" + arrayLog;
 			FwUpdateInfo(arrayLog);
-			Global.dtm_update.SendPureData(array, 0, array.Length);
 			Global.dtm_update.AckStation = 0u;
+			Global.dtm_update.SendPureData(array, 0, array.Length);
 			uint num = 0u;
 			while (Global.dtm_update.AckStation != 28)
 			{
@@ -641,8 +642,8 @@ namespace DTM
 			string arrayLog = StringPro.GetArrayLog(array);
 			arrayLog = "Write reg \r\nSend :" + arrayLog;
 			FwUpdateInfo(arrayLog);
-			Global.dtm_update.SendPureData(array, 0, array.Length);
 			Global.dtm_update.AckStation = 0u;
+			Global.dtm_update.SendPureData(array, 0, array.Length);
 			uint num = 0u;
 			while (Global.dtm_update.AckStation != 28)
 			{
@@ -678,8 +679,8 @@ namespace DTM
 				return false;
 			}
 			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
-			Global.dtm_update.SendPureData(array, 0, array.Length);
 			Global.dtm_update.AckStation = 0u;
+			Global.dtm_update.SendPureData(array, 0, array.Length);
 			uint num = 0u;
 			// Ack 3 answers the start frame, 1 a flash frame and 5 the end frame; each wait allows
 			// about 1500 polls.
@@ -701,8 +702,8 @@ namespace DTM
 			byte[] array = null;
 			array = Global.dfu.ProgramFlashFrameBuild(binArray, offset, len);
 			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
-			Global.dtm_update.SendPureData(array, 0, array.Length);
 			Global.dtm_update.AckStation = 0u;
+			Global.dtm_update.SendPureData(array, 0, array.Length);
 			uint num = 0u;
 			while (Global.dtm_update.AckStation != 1)
 			{
@@ -722,8 +723,8 @@ namespace DTM
 			byte[] array = null;
 			array = Global.dfu.ProgramEndFrameBuild(firmWareArr, end_para);
 			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
-			Global.dtm_update.SendPureData(array, 0, array.Length);
 			Global.dtm_update.AckStation = 0u;
+			Global.dtm_update.SendPureData(array, 0, array.Length);
 			uint num = 0u;
 			while (Global.dtm_update.AckStation != 5)
 			{
@@ -748,8 +749,8 @@ namespace DTM
 				return false;
 			}
 			FwUpdateInfo("Read Efuse \r\nSend :" + StringPro.GetArrayLog(array));
-			Global.dtm_update.SendPureData(array, 0, array.Length);
 			Global.dtm_update.AckStation = 0u;
+			Global.dtm_update.SendPureData(array, 0, array.Length);
 			uint num = 0u;
 			while (Global.dtm_update.AckStation != 22)
 			{
@@ -809,7 +810,7 @@ namespace DTM
 				Enc = byte.MaxValue;
 				return result;
 			}
-			if (arr_efuse[338] + arr_efuse[336] > 0)
+			if (arr_efuse[338] + arr_efuse[339] > 0)
 			{
 				Enc = 1;
 			}
@@ -1049,6 +1050,7 @@ namespace DTM
 			base.Name = "DTM_UPDATE";
 			this.Text = "FirmWareUpdate";
 			base.FormClosing += new System.Windows.Forms.FormClosingEventHandler(DfuForm_FormClosing);
+			base.Load += new System.EventHandler(DfuForm_Load);
 			this.groupBox1.ResumeLayout(false);
 			this.groupBox1.PerformLayout();
 			this.ResumeLayout(false);

@@ -1,0 +1,86 @@
+using System.IO;
+using System.Windows.Forms;
+using DTM;
+using Xunit;
+
+namespace Tests
+{
+    public class UpdateTests
+    {
+        public UpdateTests()
+        {
+            TestEnv.Init();
+        }
+
+        /// <summary>
+        /// Opens the update window from the main window's mode, types the path and presses Update;
+        /// returns the window's log once the update has ended.
+        /// </summary>
+        private static string RunUpdate(string path)
+        {
+            Global.dtm_update.bDfuMode = true;
+            using (DTM_UPDATE form = new DTM_UPDATE())
+            {
+                form.Show();
+                RichTextBox log = TestEnv.Field<RichTextBox>(form, "rtbLog");
+                TestEnv.Field<TextBox>(form, "tbFirmWarePath").Text = path;
+                TestEnv.Field<Button>(form, "btUpdate").PerformClick();
+                TestEnv.WaitFor(() => log.Text.Contains("complete") || log.Text.Contains("err") || log.Text.Contains("fail") || log.Text.Contains("match"), 20000);
+                string text = log.Text;
+                form.Close();
+                return text;
+            }
+        }
+
+        [Fact]
+        public void UpdateWritesTheImageIntoTheChipsFlash()
+        {
+            byte[] image = TestEnv.Image(3000, 0x01002000, "test app");
+            string path = Path.Combine(TestEnv.Dir, "app.bin");
+            File.WriteAllBytes(path, image);
+
+            string log = RunUpdate(path);
+
+            Assert.Contains("FirmWarre update complete", log);
+            Assert.Equal(image, SeriaUpdate.SerialPortUpdate.Chip.ReadFlash(0x01002000, image.Length));
+        }
+
+        [Fact]
+        public void UpdateRefusesAnUnencryptedImageForAnEncryptedChip()
+        {
+            string path = Path.Combine(TestEnv.Dir, "plain.bin");
+            File.WriteAllBytes(path, TestEnv.Image(2000, 0x01004000, "plain"));
+            Global.dtm_update.OpenSeriaPort();
+            var chip = SeriaUpdate.SerialPortUpdate.Chip;
+            Global.dtm_update.CloseSeriaPort();
+            chip.Efuse[339] = 1;
+            try
+            {
+                Assert.Contains("can not match chip enc station01", RunUpdate(path));
+            }
+            finally
+            {
+                chip.Efuse[339] = 0;
+            }
+        }
+
+        [Fact]
+        public void UpdateReportsAChipThatDoesNotAnswer()
+        {
+            string path = Path.Combine(TestEnv.Dir, "app2.bin");
+            File.WriteAllBytes(path, TestEnv.Image(2000, 0x01004000, "x"));
+            Global.dtm_update.OpenSeriaPort();
+            var chip = SeriaUpdate.SerialPortUpdate.Chip;
+            Global.dtm_update.CloseSeriaPort();
+            chip.ReplyDelayMs = 0;
+            try
+            {
+                Assert.Contains("IspCheck fail", RunUpdate(path));
+            }
+            finally
+            {
+                chip.ReplyDelayMs = 5;
+            }
+        }
+    }
+}
