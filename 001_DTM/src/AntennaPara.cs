@@ -707,7 +707,7 @@ namespace DTM
             // 
             // btAntennaParaOK
             // 
-            this.btAntennaParaOK.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btAntennaParaOK.DialogResult = System.Windows.Forms.DialogResult.None;
             this.btAntennaParaOK.Location = new System.Drawing.Point(134, 175);
             this.btAntennaParaOK.Name = "btAntennaParaOK";
             this.btAntennaParaOK.Size = new System.Drawing.Size(75, 23);

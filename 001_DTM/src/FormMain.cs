@@ -73,7 +73,10 @@ namespace DTM
         {
             using (AntennaPara form = new AntennaPara(sender == btTxAntenna))
             {
-                form.ShowDialog(this);
+                if (form.ShowDialog(this) == DialogResult.OK)
+                {
+                    UserSetPro.SaveSettings(Global.usersets);
+                }
             }
         }
 
