@@ -282,9 +282,61 @@ namespace System.IO.Ports
         #endregion
 
         #region hci
+        /// <summary>
+        /// Direct Test Mode state: what the chip was last told.
+        /// </summary>
+        public bool Transmitting;
+        public bool Receiving;
+        public int Channel = -1;
+        public byte TxPower;
+
+        /// <summary>
+        /// Bytes used by the HCI command at the start of the input (0 while it is incomplete); the
+        /// answer is the Command Complete event for its opcode.
+        /// </summary>
         private int TakeHci(SerialPort port)
         {
-            return input.Count;
+            if (input.Count < 4 || input.Count < input[3] + 4)
+            {
+                return 0;
+            }
+            int used = input[3] + 4;
+            Record(used);
+            int opcode = input[1] | input[2] << 8;
+            byte[] p = input.GetRange(4, input[3]).ToArray();
+            byte status = 0;
+            byte[] extra = new byte[0];
+            switch (opcode)
+            {
+                case 0x201E: // transmitter test: channel first
+                case 0x2034:
+                case 0x207B:
+                    Transmitting = true;
+                    Channel = p[0];
+                    break;
+                case 0x201D: // receiver test
+                case 0x2033:
+                case 0x204F:
+                    Receiving = true;
+                    Channel = p[0];
+                    break;
+                case 0x201F: // test end, with the count of packets received
+                    Transmitting = false;
+                    Receiving = false;
+                    extra = new byte[2];
+                    break;
+                case 0xFC31: // vendor command; sub-command 2 sets the TX power
+                    if (p[2] == 0x02)
+                    {
+                        TxPower = p[4];
+                    }
+                    break;
+                default:
+                    status = 0x01; // unknown command
+                    break;
+            }
+            Reply(port, Join((byte)0x04, (byte)0x0E, (byte)(4 + extra.Length), (byte)0x05, (byte)opcode, (byte)(opcode >> 8), status, extra));
+            return used;
         }
         #endregion
     }

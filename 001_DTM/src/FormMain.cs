@@ -16,6 +16,7 @@ namespace DTM
         private Button btTxAntenna;
         private Button btRxAntenna;
         private Button btHoping;
+        private Button btPort;
         public RichTextBox rtbLog;
 
         public FormMain()
@@ -59,6 +60,27 @@ namespace DTM
             rtbLog.ScrollToCaret();
         }
 
+        /// <summary>
+        /// Opens or closes the chip's port with the settings in UserSetSeria.
+        /// </summary>
+        private void btPort_Click(object sender, EventArgs e)
+        {
+            if (Global.serialproc.CheckPortIsOpen())
+            {
+                Global.serialproc.CloseSeriaPort();
+            }
+            else if (!Global.serialproc.OpenSeriaPort())
+            {
+                LogInfo("Open seria port " + Global.usersets.seriacfg.strPortName + " fail ! \r\n", Color.Red);
+            }
+            ShowPortState();
+        }
+
+        private void ShowPortState()
+        {
+            btPort.Text = Global.serialproc.CheckPortIsOpen() ? "Close " + Global.usersets.seriacfg.strPortName : "Open " + Global.usersets.seriacfg.strPortName;
+        }
+
         private void btUpdate_Click(object sender, EventArgs e)
         {
             Global.dtm_update.bDfuMode = true;
@@ -67,6 +89,7 @@ namespace DTM
                 form.ShowDialog(this);
             }
             Global.dtm_update.bDfuMode = false;
+            ShowPortState();
         }
 
         private void btAntenna_Click(object sender, EventArgs e)
@@ -110,19 +133,20 @@ namespace DTM
             this.rtbLog = new RichTextBox();
             this.panelButtons.Dock = DockStyle.Top;
             this.panelButtons.AutoSize = true;
+            this.btPort = NewButton("", btPort_Click);
             this.btUpdate = NewButton("Firmware Update", btUpdate_Click);
             this.btTxAntenna = NewButton("TX Antenna", btAntenna_Click);
             this.btRxAntenna = NewButton("RX Antenna", btAntenna_Click);
             this.btHoping = NewButton("Hoping Test", btHoping_Click);
             this.rtbLog.BackColor = Color.FromArgb(194, 217, 247);
             this.rtbLog.Dock = DockStyle.Fill;
-            this.rtbLog.ReadOnly = true;
             this.Controls.Add(this.rtbLog);
             this.Controls.Add(this.panelButtons);
             this.ClientSize = new Size(640, 420);
             this.Name = "FormMain";
             this.Text = "DTM";
             this.FormClosing += new FormClosingEventHandler(FormMain_FormClosing);
+            ShowPortState();
         }
     }
 }

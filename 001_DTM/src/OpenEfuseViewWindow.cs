@@ -238,7 +238,7 @@ namespace DTM
             revPara = new cRevPara();       //接收参数结构体
 
             chip_type = 0x00;               //芯片类型
-            protocol_type = 0x00;           //协议类型 BLE/NFC
+            protocol_type = Const.PROTOCOL_TYPE_V1;           //协议类型 BLE/NFC
 
             strFirmWarePath = "";
 

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using DTM;
+using MeltaTec;
+using Xunit;
+
+namespace Tests
+{
+    public class HopingTests
+    {
+        public HopingTests()
+        {
+            TestEnv.Init();
+        }
+
+        [Fact]
+        public void OnePassSetsThePowerThenTransmitsOnChannels0To39AndEnds()
+        {
+            using (FormMain main = new FormMain())
+            {
+                main.Show();
+                TestEnv.Field<Button>(main, "btPort").PerformClick();
+                var chip = SeriaUpdate.SerialPortUpdate.Chip;
+                chip.Requests.Clear();
+                using (FormHoping form = new FormHoping())
+                {
+                    form.Show();
+                    TestEnv.Field<Button>(form, "btStart").PerformClick();
+                    Assert.True(TestEnv.WaitFor(() => main.rtbLog.Text.Contains("Stop transmitter loop test."), 10000));
+                    TestEnv.WaitFor(() => TestEnv.Field<Button>(form, "btStart").Enabled, 2000);
+                }
+                TestEnv.Field<Button>(main, "btPort").PerformClick();
+                Assert.Contains("Now start transmitter loop test...", main.rtbLog.Text);
+
+                List<byte[]> seen = chip.Requests.ToList();
+                Assert.Equal(0xFC31, seen[0][1] | seen[0][2] << 8);
+                List<int> channels = seen.Where(r => (r[1] | r[2] << 8) == 0x2034).Select(r => (int)r[4]).ToList();
+                Assert.Equal(Enumerable.Range(0, 40), channels);
+                Assert.Equal(0x201F, seen[1][1] | seen[1][2] << 8);
+                Assert.Equal(0x201F, seen.Last()[1] | seen.Last()[2] << 8);
+                Assert.False(chip.Transmitting);
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void AChipThatDoesNotAnswerFailsTheCommand()
+        {
+            Global.serialproc.OpenSeriaPort();
+            var chip = SeriaUpdate.SerialPortUpdate.Chip;
+            chip.ReplyDelayMs = 0;
+            FunRetInfo info = new FunRetInfo();
+            try
+            {
+                Assert.False(Global.dtm_seria.SetTxPower(3, ref info));
+                Assert.Equal("No response ! \r\n", info.strErrInfo);
+                Global.serialproc.CloseSeriaPort();
+                Assert.False(Global.dtm_seria.TestEnd(ref info));
+                Assert.Equal("Port is closed ! \r\n", info.strErrInfo);
+            }
+            finally
+            {
+                chip.ReplyDelayMs = 5;
+                Global.serialproc.CloseSeriaPort();
+            }
+        }
+    }
+}
