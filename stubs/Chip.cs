@@ -58,11 +58,20 @@ namespace System.IO.Ports
             return data;
         }
 
+        /// <summary>
+        /// When the port opens, the chip prints its log: the bytes of the file named by the
+        /// environment variable DTM_CHIP_OUTPUT, if there is one.
+        /// </summary>
         public void Opened(SerialPort port)
         {
             lock (input)
             {
                 input.Clear();
+            }
+            string path = Environment.GetEnvironmentVariable("DTM_CHIP_OUTPUT");
+            if (!string.IsNullOrEmpty(path) && File.Exists(path))
+            {
+                port.Deliver(File.ReadAllBytes(path), 100);
             }
         }
 

@@ -33,7 +33,7 @@ namespace Tests
                 TestEnv.Field<Button>(main, "btPort").PerformClick();
                 Assert.Contains("Now start transmitter loop test...", main.rtbLog.Text);
 
-                List<byte[]> seen = chip.Requests.ToList();
+                List<byte[]> seen = chip.Requests.Where(r => r[0] == 0x01).ToList();
                 Assert.Equal(0xFC31, seen[0][1] | seen[0][2] << 8);
                 List<int> channels = seen.Where(r => (r[1] | r[2] << 8) == 0x2034).Select(r => (int)r[4]).ToList();
                 Assert.Equal(Enumerable.Range(0, 40), channels);

@@ -28,6 +28,9 @@ namespace Tests
                 TestEnv.WaitFor(() => log.Text.Contains("complete") || log.Text.Contains("err") || log.Text.Contains("fail") || log.Text.Contains("match"), 20000);
                 string text = log.Text;
                 form.Close();
+                Global.dtm_update.bDfuMode = false;
+                // A failed check keeps probing for its 10 s; later tests want a quiet chip.
+                Global.ispCheck.PauseSend();
                 return text;
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using EventAggregator;
@@ -19,10 +20,45 @@ namespace DTM
         private Button btPort;
         public RichTextBox rtbLog;
 
+        private Timer logTimer;
+
         public FormMain()
         {
             InitializeComponent();
             Global.eventAggregator.Subscribe(this);
+            StartLogView();
+        }
+
+        /// <summary>
+        /// Reads the log description file and the 64 log type colours (UserSetSeria.type0_color
+        /// to type63_color, HTML names; empty is black), and shows the device log as it comes.
+        /// </summary>
+        private void StartLogView()
+        {
+            Global.log_cfg_data = new cUartLogSet();
+            new XmlHelper(new cPath().UartLogXmlPath).ParseLogSet(Global.log_cfg_data);
+            Global.GlogPro.listDisCorlor.Clear();
+            for (int i = 0; i < 64; i++)
+            {
+                string name = (string)typeof(UserSetSeria).GetProperty("type" + i + "_color").GetValue(Global.usersets.seriacfg, null);
+                Global.GlogPro.listDisCorlor.Add(string.IsNullOrEmpty(name) ? Color.Black : ColorTranslator.FromHtml(name));
+            }
+            logTimer = new Timer();
+            logTimer.Interval = 100;
+            logTimer.Tick += new EventHandler(logTimer_Tick);
+            logTimer.Start();
+        }
+
+        private void logTimer_Tick(object sender, EventArgs e)
+        {
+            List<cDisplayInfo> listInfo = Global.GlogPro.UpodataLogInfo(false, null);
+            if (listInfo != null)
+            {
+                foreach (cDisplayInfo info in listInfo)
+                {
+                    LogInfo(info.info, info.color);
+                }
+            }
         }
 
         void IHandle<DTMANotifier>.Handle(DTMANotifier message)
@@ -114,6 +150,7 @@ namespace DTM
         private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
         {
             Global.eventAggregator.Unsubscribe(this);
+            logTimer.Stop();
             UserSetPro.SaveSettings(Global.usersets);
         }
 

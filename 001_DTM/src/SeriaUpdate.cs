@@ -151,13 +151,40 @@ namespace DTM
             }
         }
 
+        /// <summary>
+        /// Device log: binary log packets with UserSetSeria.bGLog, else text, in lines with a
+        /// time stamp when bTimeLog is set, else as it comes.
+        /// </summary>
         private void SeriaDataProc()
         {
+            byte[] text = new byte[4096];
             while (SerialPortUpdate.IsOpen)
             {
-                if (bDfuMode)
+                UserSetSeria set = Global.usersets.seriacfg;
+                if (bDtmMode)
+                {
+                }
+                else if (bDfuMode)
                 {
                     mcbParse.DFURcvPackage();
+                }
+                else if (set.bGLog)
+                {
+                    mcbParse.GLogRcvPackage();
+                }
+                else if (set.bTimeLog)
+                {
+                    mcbParse.UrtRcvPackage();
+                }
+                else
+                {
+                    int len = GetDataFromSerial(text, 0);
+                    if (len > 0)
+                    {
+                        byte[] chunk = new byte[len];
+                        Array.Copy(text, chunk, len);
+                        mcbParse.GetCurMsg(chunk);
+                    }
                 }
                 Thread.Sleep(1);
             }
