@@ -41,6 +41,12 @@ namespace System.IO.Ports
         /// </summary>
         public readonly List<byte[]> Requests = new List<byte[]>();
 
+        /// <summary>
+        /// Production test state: the RSSI it reports and how often it was told to reset the DUT.
+        /// </summary>
+        public sbyte Rssi = -60;
+        public int DutResets;
+
         private readonly List<byte> input = new List<byte>();
         private uint programSum;
 
@@ -284,6 +290,13 @@ namespace System.IO.Ports
                     }
                 case 0x25: // program end: [reset type, sum of the image]
                     return new byte[] { U32(p, 1) == programSum ? OK : (byte)0 };
+                case 0x201: // RSSI test: status twice, then the RSSI
+                    return new byte[] { OK, OK, (byte)Rssi };
+                case 0x202: // crystal calibration
+                    return new byte[] { OK, OK };
+                case 0x203: // reset the DUT
+                    DutResets++;
+                    return new byte[] { OK };
                 default:
                     return null;
             }

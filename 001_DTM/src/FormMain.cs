@@ -18,6 +18,9 @@ namespace DTM
         private Button btRxAntenna;
         private Button btHoping;
         private Button btPort;
+        private ComboBox cbGuPort;
+        private Button btGuPort;
+        private PltGuPro pltGu;
         public RichTextBox rtbLog;
 
         private Timer logTimer;
@@ -27,6 +30,7 @@ namespace DTM
             InitializeComponent();
             Global.eventAggregator.Subscribe(this);
             StartLogView();
+            pltGu = new PltGuPro();
         }
 
         /// <summary>
@@ -117,6 +121,45 @@ namespace DTM
             btPort.Text = Global.serialproc.CheckPortIsOpen() ? "Close " + Global.usersets.seriacfg.strPortName : "Open " + Global.usersets.seriacfg.strPortName;
         }
 
+        /// <summary>
+        /// Opens or closes the golden unit's port, the one picked in the list, with the port
+        /// settings in UserSetSeria.
+        /// </summary>
+        private void btGuPort_Click(object sender, EventArgs e)
+        {
+            if (pltGu.CheckPortIsOpen())
+            {
+                pltGu.CloseSeriaPort();
+            }
+            else
+            {
+                pltGu.SetSeriaPara(Global.usersets.seriacfg, cbGuPort.Text);
+                if (!pltGu.OpenSeriaPort())
+                {
+                    LogInfo("Open golden unit port " + cbGuPort.Text + " fail ! \r\n", Color.Red);
+                }
+            }
+            btGuPort.Text = pltGu.CheckPortIsOpen() ? "Close GU" : "Open GU";
+        }
+
+        /// <summary>
+        /// Hands a command to the golden unit (PltGuPro) and logs whether its reply came.
+        /// </summary>
+        private void GuCommand(string name, short cmd, byte para)
+        {
+            Global.eventAggregator.Publish(new GuNotifier { Cmd = cmd, para_arr = new byte[] { para } });
+            System.Threading.ThreadPool.QueueUserWorkItem(state =>
+            {
+                System.Diagnostics.Stopwatch stw = System.Diagnostics.Stopwatch.StartNew();
+                while (pltGu.AckStationGu != pltGu.AckStationWanted && stw.ElapsedMilliseconds < 1000)
+                {
+                    System.Threading.Thread.Sleep(10);
+                }
+                bool ok = pltGu.AckStationGu == pltGu.AckStationWanted;
+                LogInfo(name + (ok ? " succ \r\n" : " fail \r\n"), ok ? Color.Black : Color.Red);
+            });
+        }
+
         private void btUpdate_Click(object sender, EventArgs e)
         {
             Global.dtm_update.bDfuMode = true;
@@ -150,6 +193,8 @@ namespace DTM
         private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
         {
             Global.eventAggregator.Unsubscribe(this);
+            Global.eventAggregator.Unsubscribe(pltGu);
+            pltGu.CloseSeriaPort();
             logTimer.Stop();
             UserSetPro.SaveSettings(Global.usersets);
         }
@@ -175,6 +220,14 @@ namespace DTM
             this.btTxAntenna = NewButton("TX Antenna", btAntenna_Click);
             this.btRxAntenna = NewButton("RX Antenna", btAntenna_Click);
             this.btHoping = NewButton("Hoping Test", btHoping_Click);
+            this.cbGuPort = new ComboBox();
+            this.cbGuPort.Items.AddRange(System.IO.Ports.SerialPort.GetPortNames());
+            this.cbGuPort.SelectedIndex = this.cbGuPort.Items.Count > 0 ? 0 : -1;
+            this.panelButtons.Controls.Add(this.cbGuPort);
+            this.btGuPort = NewButton("Open GU", btGuPort_Click);
+            NewButton("Read RSSI", (s, e) => GuCommand("Read RSSI", Global.TYPE_READ_RSSI, 0));
+            NewButton("Crystal Cali", (s, e) => GuCommand("Crystal Cali", Global.TYPE_GRYSTAL_CALI, 0));
+            NewButton("Reset DUT", (s, e) => GuCommand("Reset DUT", Global.TYPE_RESET_DUT, 1));
             this.rtbLog.BackColor = Color.FromArgb(194, 217, 247);
             this.rtbLog.Dock = DockStyle.Fill;
             this.Controls.Add(this.rtbLog);

@@ -218,6 +218,7 @@ namespace DTM
                 SerialPortMain.Parity = Parity.None;                //校验位转换
                 SerialPortMain.StopBits = StopBits.One;   //停止位转换
             }
+            SerialPortMain.DataReceived -= new SerialDataReceivedEventHandler(SerialDataReceived);
             SerialPortMain.DataReceived += new SerialDataReceivedEventHandler(SerialDataReceived);   // 处理串口数据接收事件 
             SerialPortMain.ReadTimeout = 100;
             SerialPortMain.ReadBufferSize = MAX_REV_LENGTH;
