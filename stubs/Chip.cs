@@ -3,6 +3,7 @@
 // bootloader frames ('D' 'G', id, length, payload, sum) and HCI commands (01, opcode, length,
 // parameters). It is not the chip's firmware; it does what the program's calls need to run.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace System.IO.Ports
 {
@@ -33,7 +34,16 @@ namespace System.IO.Ports
         /// </summary>
         public int ReplyDelayMs = 5;
 
+        /// <summary>
+        /// Internal flash starts at FlashBase, in 4 KB pages; blank flash and OTP read 0xFF.
+        /// </summary>
+        public const uint FlashBase = 0x01000000;
+        public uint FlashId = 0x001540C8;
+        public uint FlashSize = 0x00100000;
         public readonly Dictionary<uint, byte> Flash = new Dictionary<uint, byte>();
+        public readonly Dictionary<uint, byte> Ram = new Dictionary<uint, byte>();
+        public readonly Dictionary<uint, byte> Otp = new Dictionary<uint, byte>();
+        public readonly Dictionary<int, byte[]> Nvds = new Dictionary<int, byte[]>();
         public readonly Dictionary<uint, uint> Registers = new Dictionary<uint, uint> { { 0x00045004, 0x00000B88 } };
         public readonly byte[] Efuse = new byte[512];
         /// <summary>
@@ -49,19 +59,44 @@ namespace System.IO.Ports
 
         private readonly List<byte> input = new List<byte>();
         private uint programSum;
+        private bool booted;
+        private byte[] probeText = new byte[6];
 
         public byte[] ReadFlash(uint addr, int len)
         {
+            return Read(Flash, addr, len, 0xFF);
+        }
+
+        private static byte[] Read(Dictionary<uint, byte> memory, uint addr, int len, byte blank)
+        {
             byte[] data = new byte[len];
-            lock (Flash)
+            lock (memory)
             {
                 for (int i = 0; i < len; i++)
                 {
                     byte b;
-                    data[i] = Flash.TryGetValue(addr + (uint)i, out b) ? b : (byte)0xFF;
+                    data[i] = memory.TryGetValue(addr + (uint)i, out b) ? b : blank;
                 }
             }
             return data;
+        }
+
+        private static byte[] Read(byte[] data, int offset, int len)
+        {
+            byte[] part = new byte[len];
+            Array.Copy(data, offset, part, 0, len);
+            return part;
+        }
+
+        private static void Write(Dictionary<uint, byte> memory, uint addr, byte[] data, int offset, int len)
+        {
+            lock (memory)
+            {
+                for (int i = 0; i < len; i++)
+                {
+                    memory[addr + (uint)i] = data[offset + i];
+                }
+            }
         }
 
         /// <summary>
@@ -151,6 +186,7 @@ namespace System.IO.Ports
             if (id == 0)
             {
                 // The probe's answer: status and the probe's text, with a length field one short.
+                probeText = payload;
                 byte[] res = new byte[len + 1];
                 res[0] = 1;
                 payload.CopyTo(res, 1);
@@ -162,6 +198,11 @@ namespace System.IO.Ports
                 if (res != null)
                 {
                     Reply(port, Frame(id, res, res.Length));
+                }
+                if (booted)
+                {
+                    booted = false;
+                    Reply(port, Frame(0, Join((byte)1, probeText), probeText.Length));
                 }
             }
             return len + 8;
@@ -224,13 +265,7 @@ namespace System.IO.Ports
 
         private void WriteFlash(uint addr, byte[] data, int offset, int len)
         {
-            lock (Flash)
-            {
-                for (int i = 0; i < len; i++)
-                {
-                    Flash[addr + (uint)i] = data[offset + i];
-                }
-            }
+            Write(Flash, addr, data, offset, len);
         }
 
         /// <summary>
@@ -241,6 +276,90 @@ namespace System.IO.Ports
             const byte OK = 1;
             switch (id)
             {
+                case 0x01: // version: status, stack, ROM and SDK versions (17 bytes)
+                    return Join(OK, (byte)1, (byte)0, 0x0102, 0x20260101u, (byte)2, (byte)1, 0x0304, 0x00001234u);
+                case 0x02: // reset
+                case 0x03: // baud rate
+                case 0x2A: // external flash pins
+                case 0x2F: // jump
+                case 0x204: // SRAM test
+                    return new byte[] { OK };
+                case 0x11: // RAM write: [addr, len, data]
+                    Write(Ram, U32(p, 0), p, 6, U16(p, 4));
+                    return new byte[] { OK };
+                case 0x12: // RAM read: [addr, len]
+                    return Join(OK, U32(p, 0), U16(p, 4), Read(Ram, U32(p, 0), U16(p, 4), 0));
+                case 0x21: // flash dump: [type, addr, len]
+                    return Join(OK, U32(p, 1), U16(p, 5), ReadFlash(U32(p, 1), U16(p, 5)));
+                case 0x22: // flash erase: [type, page]; type 0x10/0x11 erases the whole flash
+                    lock (Flash)
+                    {
+                        uint start = FlashBase + (uint)U16(p, 1) * 0x1000;
+                        foreach (uint a in new List<uint>(Flash.Keys))
+                        {
+                            if ((p[0] & 0x10) != 0 || (a >= start && a < start + 0x1000))
+                            {
+                                Flash.Remove(a);
+                            }
+                        }
+                    }
+                    return new byte[] { OK };
+                case 0x26: // flash update: [type, addr, len, data]
+                    WriteFlash(U32(p, 1), p, 7, U16(p, 5));
+                    return new byte[] { OK };
+                case 0x27: // system config area in flash: [0, addr, len] reads, [1, addr, len, data] writes
+                    if (p[0] == 0)
+                    {
+                        return Join(OK, p[0], U32(p, 1), U16(p, 5), ReadFlash(U32(p, 1), U16(p, 5)));
+                    }
+                    WriteFlash(U32(p, 1), p, 7, U16(p, 5));
+                    return new byte[] { OK };
+                case 0x28: // NVDS: [op, tag, len, data]; 0 write, 1 read, 2 delete, 3 set area
+                    {
+                        int tag = U16(p, 1);
+                        lock (Nvds)
+                        {
+                            byte[] value;
+                            switch (p[0])
+                            {
+                                case 0:
+                                    Nvds[tag] = Read(p, 5, U16(p, 3));
+                                    break;
+                                case 1:
+                                    return Nvds.TryGetValue(tag, out value) ? Join(OK, p[0], tag, value.Length, value) : new byte[] { 3 };
+                                case 2:
+                                    Nvds.Remove(tag);
+                                    break;
+                            }
+                        }
+                        return Join(OK, p[0], tag);
+                    }
+                case 0x2B: // flash ID: [type]
+                    return Join(OK, FlashId, FlashSize);
+                case 0x2D: // flash copy: [dest, src, len]
+                    {
+                        byte[] data = ReadFlash(U32(p, 4), (int)U32(p, 8));
+                        WriteFlash(U32(p, 0), data, 0, data.Length);
+                        return new byte[] { OK };
+                    }
+                case 0x31: // OTP: [op, addr, len, data]; 0 write, 1 read, 2 delete
+                    {
+                        uint addr = U32(p, 1);
+                        int len = U16(p, 5);
+                        if (p[0] == 1)
+                        {
+                            return Join(OK, addr, len, Read(Otp, addr, len, 0xFF));
+                        }
+                        if (p[0] == 0)
+                        {
+                            Write(Otp, addr, p, 7, len);
+                        }
+                        else
+                        {
+                            Write(Otp, addr, Enumerable.Repeat((byte)0xFF, len).ToArray(), 0, len);
+                        }
+                        return new byte[] { OK };
+                    }
                 case 0x2E: // recover from a previous session
                     return new byte[] { OK };
                 case 0x2C: // register: [1, addr] reads, [0, addr, value] writes
@@ -254,7 +373,12 @@ namespace System.IO.Ports
                                 Registers.TryGetValue(addr, out val);
                                 return Join(OK, val);
                             }
+                            uint before;
+                            Registers.TryGetValue(addr, out before);
                             Registers[addr] = U32(p, 5);
+                            // Bit 24 of 0xA000C558 lets the core run: the chip starts and
+                            // announces itself as it answers a probe.
+                            booted = addr == 0xA000C558 && (before & 0x01000000) == 0 && (U32(p, 5) & 0x01000000) != 0;
                             return new byte[] { OK };
                         }
                     }

@@ -20,8 +20,9 @@ namespace MeltaTec
             ack = data[offset++];
             addr = (UInt32)(data[1] | (data[2] << 8) | (data[3] << 16) | (data[4] << 24));
             len = (UInt16)((data[5]) | (data[6] << 8));
-            // The data buffer is sized to len, but only zero-filled here.
+            // The data follows the 7-byte header.
             arrData = new Byte[len];
+            Array.Copy(data, 7, arrData, 0, len);
         }
 
         public override String ToString()

@@ -235,6 +235,13 @@ namespace MeltaTec
             timSram.Enabled = false;
             timSram.Interval = 3000.0;
             timSram.Elapsed += new ElapsedEventHandler(timSram_Elapsed);
+
+            resetEventDutStart = new ManualResetEvent(false);
+            timDutStart = new System.Timers.Timer();
+            timDutStart.AutoReset = false;
+            timDutStart.Enabled = false;
+            timDutStart.Interval = 3000.0;
+            timDutStart.Elapsed += new ElapsedEventHandler(timDutStart_Elapsed);
         }
 
         /// <summary>
@@ -417,7 +424,11 @@ namespace MeltaTec
             // Clears a busy flag that an earlier interrupted send may have left set, which would
             // otherwise reject every ISP frame.
             Interlocked.Exchange(ref inSendData, 0);
-            StartIspCheck();
+            // One resend loop serves every call; a new loop per call would send in parallel.
+            if (loop_send_thread == null)
+            {
+                StartIspCheck();
+            }
             if (bReset)
             {
                 AutoResetDev();
@@ -1264,7 +1275,7 @@ namespace MeltaTec
             retInfo.strRet = "Send :  " + StringPro.GetArrayLog(buffer);
 
             flashEraseRes = (uint)(SysCons.BLE_DFU_FLASH_ERASE_ACK_NO); 
-            resetEventDflash.Reset();
+            resetEventEflash.Reset();
             timEflash.Start();
             resetEventEflash.WaitOne();
             switch (flashEraseRes)
@@ -1926,8 +1937,8 @@ namespace MeltaTec
             {
                 return false;
             }
-            // This private variant accepts only a 40-byte payload.
-            if (arrSync.payloadbuf.Length != 40)
+            // The reply holds the 8-byte header and the 40-byte boot info, as in the public variant.
+            if (arrSync.payloadbuf.Length != 48)
             {
                 return false;
             }
@@ -3835,7 +3846,7 @@ namespace MeltaTec
             {
                 // A timeout reaches the default branch and returns false without changing
                 // strErrInfo.
-                case (uint)SysCons.BLE_DFU_OTP_ACK_NO: 
+                case (uint)SysCons.BLE_DFU_OTP_ACK_TIMEOUT: 
                     {
                         retInfo.strErrInfo = "No response ! \r\n";
                         return false;
@@ -3885,7 +3896,7 @@ namespace MeltaTec
 
             switch (otpRes)
             {
-                case (uint)SysCons.BLE_DFU_OTP_ACK_NO: 
+                case (uint)SysCons.BLE_DFU_OTP_ACK_TIMEOUT: 
                     {
                         retInfo.strErrInfo = "No response ! \r\n";
                         return false;
@@ -3947,7 +3958,7 @@ namespace MeltaTec
 
             switch (otpRes)
             {
-                case (uint)SysCons.BLE_DFU_OTP_ACK_NO: 
+                case (uint)SysCons.BLE_DFU_OTP_ACK_TIMEOUT: 
                     {
                         retInfo.strErrInfo = "No response ! \r\n";
                         return false;
@@ -4768,6 +4779,12 @@ namespace MeltaTec
                         res = false;
                     }; break;
             }
+            if (res)
+            {
+                // Boot info and system config addresses depend on the chip type.
+                ChipType = chiptype;
+                dfu.chipInfo = new ChipInfo(chiptype);
+            }
             return res;
         }
 
@@ -4966,7 +4983,7 @@ namespace MeltaTec
             {
                 // A timeout reaches the default branch and returns false, keeping the "FrameBuild
                 // fail" text.
-                case ((uint)SysCons.BLE_DFU_SCFG_ACK_NO): 
+                case ((uint)SysCons.BLE_DFU_SCFG_ACK_TIMEOUT): 
                     {
                         retInfo.strErrInfo = "No response ! \r\n";
                         return false;
@@ -5030,7 +5047,7 @@ namespace MeltaTec
 
             switch (sysConfigRes)
             {
-                case ((uint)SysCons.BLE_DFU_SCFG_ACK_NO): 
+                case ((uint)SysCons.BLE_DFU_SCFG_ACK_TIMEOUT): 
                     {
                         retInfo.strErrInfo = "No response ! \r\n";
                         return false;

@@ -145,31 +145,30 @@ namespace MeltaTec
                         CommSerialPort.DataBits = 8;
                         CommSerialPort.Parity = System.IO.Ports.Parity.None;
                         CommSerialPort.StopBits = System.IO.Ports.StopBits.One;
-
-                        RxIdx = 0;
-                        ProcIdx = 0;
-                        RevBuffer = new byte[MAX_REV_LENGTH];
-                        SendBuffer = new byte[MAX_SEND_LENGTH];
-
-                        AspenInRxIdx = 0;
-                        AspenInBuffer = new byte[MAX_REV_LENGTH];
-
-                        // ISP-check resend loop settings: one send every 30 ms for up to 10000 ms,
-                        // which is at most 10000 / 30 = 333 sends.
-                        tokenSource = new CancellationTokenSource();
-                        resetEvent = new ManualResetEvent(false);
-                        token = tokenSource.Token;
-                        _interval = 30;
-                        time_ms = 10000;  
-                        
-                        UartEvent = new EventAggregator.UartEventNotifier();
-                        UartSendEvent = new EventAggregator.UartEventNotifier();
-
-                        DfuEnvInit();
-
                         break;
                     }
             }
+            // Both branches need the buffers, events and timers.
+            RxIdx = 0;
+            ProcIdx = 0;
+            RevBuffer = new byte[MAX_REV_LENGTH];
+            SendBuffer = new byte[MAX_SEND_LENGTH];
+
+            AspenInRxIdx = 0;
+            AspenInBuffer = new byte[MAX_REV_LENGTH];
+
+            // ISP-check resend loop settings: one send every 30 ms for up to 10000 ms,
+            // which is at most 10000 / 30 = 333 sends.
+            tokenSource = new CancellationTokenSource();
+            resetEvent = new ManualResetEvent(false);
+            token = tokenSource.Token;
+            _interval = 30;
+            time_ms = 10000;  
+            
+            UartEvent = new EventAggregator.UartEventNotifier();
+            UartSendEvent = new EventAggregator.UartEventNotifier();
+
+            DfuEnvInit();
         }
 
         /// <summary>
@@ -205,29 +204,28 @@ namespace MeltaTec
                         CommSerialPort.DataBits = 8;
                         CommSerialPort.Parity = System.IO.Ports.Parity.None;
                         CommSerialPort.StopBits = System.IO.Ports.StopBits.One;
-
-                        RxIdx = 0;
-                        ProcIdx = 0;
-                        RevBuffer = new byte[MAX_REV_LENGTH];
-                        SendBuffer = new byte[MAX_SEND_LENGTH];
-
-                        AspenInRxIdx = 0;
-                        AspenInBuffer = new byte[MAX_REV_LENGTH];
-
-                        tokenSource = new CancellationTokenSource();
-                        resetEvent = new ManualResetEvent(false);
-                        token = tokenSource.Token;
-                        _interval = 30;
-                        time_ms = 10000; // maximum 10 seconds
-
-                        UartEvent = new EventAggregator.UartEventNotifier();
-                        UartSendEvent = new EventAggregator.UartEventNotifier();
-
-                        DfuEnvInit();
-
                         break;
                     }
             }
+            // Both branches need the buffers, events and timers.
+            RxIdx = 0;
+            ProcIdx = 0;
+            RevBuffer = new byte[MAX_REV_LENGTH];
+            SendBuffer = new byte[MAX_SEND_LENGTH];
+
+            AspenInRxIdx = 0;
+            AspenInBuffer = new byte[MAX_REV_LENGTH];
+
+            tokenSource = new CancellationTokenSource();
+            resetEvent = new ManualResetEvent(false);
+            token = tokenSource.Token;
+            _interval = 30;
+            time_ms = 10000; // maximum 10 seconds
+
+            UartEvent = new EventAggregator.UartEventNotifier();
+            UartSendEvent = new EventAggregator.UartEventNotifier();
+
+            DfuEnvInit();
         }
         #endregion
 
@@ -693,9 +691,9 @@ namespace MeltaTec
                     {
                         len = 1;
                     }
-                    // Id 0 is the ISP check reply. It is counted as one byte longer than its
-                    // length field. The resend loop is paused and EnterDfu is woken here, before
-                    // the checksum is verified.
+                    // Id 0 is the ISP check reply, or the frame a chip sends when it starts. It is
+                    // counted as one byte longer than its length field. The resend loop is paused
+                    // and EnterDfu (or reset_chip) is woken here, before the checksum is verified.
                     if (packageid == 0)
                     {
                         len = len + 1;
@@ -703,6 +701,8 @@ namespace MeltaTec
                         DebugInfo(dt.ToString("HH:mm:ss fff") + " AckStation = BLE_DFU_ISP_CHECK_ACK_SUCC");
                         PauseSend();
                         IspResCallback(true);
+                        // A chip that reset_chip has just started announces itself the same way.
+                        DutStartResCallback(true);
                     }
 
                     // The frame is not complete yet. After discarding the bytes before the header,

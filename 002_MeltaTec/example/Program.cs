@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using MeltaTec;
+
+namespace MeltaTecExample
+{
+    /// <summary>
+    /// What a caller of MeltaTec.dll writes: "uart PORT IMAGE" drives the chip's bootloader
+    /// through UartPro, one group of calls after the other, printing each result.
+    /// </summary>
+    public static class Program
+    {
+        private static bool Show(string name, bool ok, FunRetInfo info)
+        {
+            Console.WriteLine(name + ": " + (ok ? "ok" : "FAIL") + "  " + info.strErrInfo.Trim());
+            info.strErrInfo = "";
+            return ok;
+        }
+
+        public static int Main(string[] args)
+        {
+            if (args.Length == 3 && args[0] == "uart")
+            {
+                return Uart(args[1], File.ReadAllBytes(args[2]));
+            }
+            Console.WriteLine("usage: MeltaTecExample uart PORT IMAGE");
+            return 2;
+        }
+
+        private static int Uart(string port, byte[] image)
+        {
+            FunRetInfo info = new FunRetInfo();
+            UartPro uart = new UartPro(Directory.GetCurrentDirectory(), port, "921600");
+            if (!Show("open " + port, uart.UartOpen(ref info), info) || !Show("enter bootloader", uart.EnterDfu(false, ref info), info))
+            {
+                return 1;
+            }
+            VersionInfo version = new VersionInfo();
+            Show("version", uart.GetInfo(ref version, ref info), info);
+            byte chipType = 0;
+            Console.WriteLine("chip type: " + uart.ChipTypeGet(ref chipType) + " " + chipType);
+            Console.WriteLine("flash clock: " + uart.FlashClkSet(chipType));
+
+            uint reg = 0;
+            Show("write register", uart.WriteReg(0xA000C504, 0x12345678, true, ref info), info);
+            Show("read register", uart.ReadReg(0xA000C504, ref reg, ref info), info);
+            Console.WriteLine("  register 0xA000C504 = 0x" + reg.ToString("X8"));
+
+            byte[] ram = null;
+            Show("write RAM", uart.WriteRam("20000000", "11 22 33 44", "4", ref info), info);
+            Show("read RAM", uart.ReadRam("20000000", "4", ref ram, ref info), info);
+            Console.WriteLine("  RAM: " + StringPro.GetArrayLog(ram).Trim());
+
+            // Program the image at its load address, then read it back.
+            uint load = new FirmWareInfo(image).loadAddr;
+            Show("erase flash page 2", uart.EraseFlash("2", 0, ref info), info);
+            bool programmed = uart.ProgramStart(image);
+            uint frames = 0;
+            int first = 0, last = 0;
+            uart.GetFrameInfo(image.Length, ref frames, ref first, ref last);
+            for (uint i = 0; programmed && i < frames; i++)
+            {
+                programmed = uart.ProgramFlash(image, load, i * 1024, i == frames - 1 ? last : first);
+            }
+            programmed = programmed && uart.ProgramEndPro(image, 1);
+            Console.WriteLine("program image at 0x" + load.ToString("X8") + ": " + (programmed ? "ok" : "FAIL"));
+            int kb = (image.Length + 1023) / 1024;
+            byte[] dump = new byte[kb * 1024];
+            Show("dump flash (" + kb + " KB)", uart.DumpFlash(load.ToString("X"), kb.ToString(), 0, ref dump, ref info), info);
+            Array.Resize(ref dump, image.Length);
+            Console.WriteLine("  read back equals image: " + (Convert.ToBase64String(dump) == Convert.ToBase64String(image)));
+            Show("dump flash to file", uart.SaveBin(load.ToString("X"), "1", 0, ref info), info);
+            Show("update flash", uart.UpdateFlash("01080000", "4", "AA BB CC DD", 0, ref info), info);
+            Show("copy flash", uart.FlashCopy("01090000", "01080000", "4", ref info), info);
+
+            Show("boot info", uart.GetBootInfo(ref info), info);
+            SysConfig sysConfig = null;
+            Show("system config", uart.GetSystemConfig(ref sysConfig, ref info), info);
+
+            byte[] nvds = new byte[3];
+            Show("NVDS write", uart.NvdsWrite("C0 01", "3", "01 02 03", ref info), info);
+            Show("NVDS read", uart.NvdsRead("C0 01", ref nvds, ref info), info);
+            Console.WriteLine("  NVDS C001 = " + StringPro.GetArrayLog(nvds).Trim());
+            Show("NVDS delete", uart.NvdsDelete("C0 01", ref info), info);
+
+            byte[] efuse = new byte[512];
+            Show("eFuse write", uart.WriteEfuse("10", "5A A5", "2", ref info), info);
+            Show("eFuse read", uart.read_all_efuse(ref efuse, ref info), info);
+            Console.WriteLine("  eFuse[16..17] = " + efuse[16].ToString("X2") + " " + efuse[17].ToString("X2"));
+            byte enc = 0;
+            Console.WriteLine("chip encrypted: " + uart.CheckChipEnc(ref enc) + " " + enc);
+
+            uint id = 0, size = 0;
+            Show("external flash config", uart.ExFlashConfig(new UserSetDfu(), ref info), info);
+            Show("flash ID", uart.GetFlashID(0, ref id, ref size, ref info), info);
+
+            byte[] otp = new byte[2];
+            Show("OTP write", uart.OtpWrite("100", "2", "12 34", ref info), info);
+            Show("OTP read", uart.OtpRead("100", ref otp, ref info), info);
+            Console.WriteLine("  OTP 0x100 = " + StringPro.GetArrayLog(otp).Trim());
+            Show("OTP delete", uart.OtpDel("100", "2", ref info), info);
+
+            Show("RSSI test", uart.RssiTest(ref info), info);
+            Show("XO calibration", uart.XoTest(false, false, 0, 2, ref info), info);
+            Show("SRAM test", uart.SramTest(ref info), info);
+            Show("baud rate", uart.SetBaudrate(921600, ref info), info);
+            Show("recovery", uart.DevRecovery(ref info), info);
+            Show("jump", uart.Jump(ref info, load), info);
+            Show("reset", uart.Reset(null, ref info), info);
+            Console.WriteLine("reset chip: " + uart.reset_chip());
+            uart.CloseSeriaPort();
+            return 0;
+        }
+    }
+}
