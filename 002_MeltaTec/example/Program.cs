@@ -19,12 +19,98 @@ namespace MeltaTecExample
 
         public static int Main(string[] args)
         {
-            if (args.Length == 3 && args[0] == "uart")
+            string cmd = args.Length > 0 ? args[0] : "";
+            // The library joins paths with backslashes, which Mono's MONO_IOMAP=all maps on
+            // absolute paths.
+            for (int i = 1; i < args.Length; i++)
+            {
+                if (File.Exists(args[i]) || Directory.Exists(args[i]))
+                {
+                    args[i] = Path.GetFullPath(args[i]);
+                }
+            }
+            if (args.Length == 3 && cmd == "uart")
             {
                 return Uart(args[1], File.ReadAllBytes(args[2]));
             }
-            Console.WriteLine("usage: MeltaTecExample uart PORT IMAGE");
+            if (args.Length == 2 && cmd == "hex2bin")
+            {
+                return HexToBin(args[1]);
+            }
+            if (args.Length == 2 && cmd == "image")
+            {
+                FirmWareInfo fw = new FirmWareInfo(args[1]);
+                Console.Write(fw.ToString());
+                if (fw.imgInfo != null)
+                {
+                    Console.Write("Load address: 0x" + fw.loadAddr.ToString("X8") + "\r\n" + fw.imgInfo.ToString());
+                }
+                if (fw.signInfo != null)
+                {
+                    Console.Write(fw.signInfo.ToString());
+                }
+                return fw.firmware_type == 0xFF ? 1 : 0;
+            }
+            if (args.Length == 2 && cmd == "efuse")
+            {
+                EfuseInfo efuse = new EfuseInfo(File.ReadAllBytes(args[1]));
+                Console.Write(efuse.ToString());
+                Console.Write(new EfuseConfig((uint)efuse.Configuration).ToString());
+                return 0;
+            }
+            if (args.Length == 3 && cmd == "efusedata")
+            {
+                EfuseDataInfo data = new EfuseDataInfo(true, args[1], args[2]);
+                if (data.arrEfuse == null)
+                {
+                    Console.WriteLine("key file (172 bytes) or control file (4 bytes) missing or of the wrong size");
+                    return 1;
+                }
+                Console.WriteLine("SWD disable: " + data.swd_disable + "  encryption enable: " + data.enc_enable);
+                Console.Write(new EfuseKeyInfo(File.ReadAllBytes(args[1])).ToString());
+                Console.Write("eFuse data:\r\n" + StringPro.GetArrayLog(data.arrEfuse, 16));
+                return 0;
+            }
+            if (args.Length == 2 && cmd == "nvds")
+            {
+                NvdsDataInfo nvds = new NvdsDataInfo(args[1], 0x010FF000, 1);
+                Console.Write(nvds.strErrInfo + (nvds.bCheckPass ? nvds.ToString() : ""));
+                return nvds.bCheckPass ? 0 : 1;
+            }
+            if (args.Length == 2 && cmd == "crc")
+            {
+                Console.WriteLine("CRC32: 0x" + new CRC().GetCrc32(File.ReadAllBytes(args[1])).ToString("X8"));
+                return 0;
+            }
+            if (args.Length == 2 && cmd == "dtm")
+            {
+                DtmPara para = new DtmPara();
+                para.trans_freq = Convert.ToByte(args[1]);
+                DtmPro dtm = new DtmPro();
+                Console.Write("transmit: " + StringPro.GetArrayLog(dtm.BuildTrans(para)) + "test end: " + StringPro.GetArrayLog(dtm.BuildTestEnd()));
+                return 0;
+            }
+            Console.WriteLine("usage: MeltaTecExample uart PORT IMAGE | hex2bin FILE.hex | image FILE | efuse FILE | efusedata KEYFILE CONTROLFILE | nvds FOLDER | crc FILE | dtm CHANNEL");
             return 2;
+        }
+
+        /// <summary>
+        /// Parses an Intel HEX file, prints the bytes it holds and writes them to a .bin beside it.
+        /// </summary>
+        private static int HexToBin(string path)
+        {
+            System.Collections.Generic.List<Hex2BinUnit> units = new System.Collections.Generic.List<Hex2BinUnit>();
+            if (!Hex2Bin.HexParse(path, ref units))
+            {
+                Console.WriteLine("hex file refused: " + path);
+                return 1;
+            }
+            byte[] bin = Hex2Bin.GetBinArr(units);
+            Console.Write("bin: " + StringPro.GetArrayLog(bin));
+            string log = "";
+            bool saved = Hex2Bin.SaveBin(path, ref log);
+            Console.WriteLine("saved " + Path.ChangeExtension(path, ".bin") + ": " + saved + " " + log);
+            return saved ? 0 : 1;
         }
 
         private static int Uart(string port, byte[] image)

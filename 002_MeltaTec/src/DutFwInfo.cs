@@ -154,7 +154,7 @@ namespace MeltaTec
             strDataValue = StringPro.GetArrayLog(arrDutData, 8);
             strOut += "DutFwConfig(48 Bytes):   \r\n" + strDataValue;
 
-            if (dutFwInfo != null)
+            if (dutFwInfo?.imgInfo != null)
             {
                 // "X2" with PadLeft(8) prints the value as eight hex digits with leading zeros.
                 strOut += "Test_Fw_Checksum  " + dutFwInfo.checksum.ToString("X2").PadLeft(8, '0') +

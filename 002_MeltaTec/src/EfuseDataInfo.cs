@@ -47,10 +47,9 @@ namespace MeltaTec
             {
                 arrEfuse[loop] = arrData[idx + loop];
             }
-            // Bytes 0xAC to 0xAF fall inside the key area here, not the 4 control bytes at the
-            // start that the file-based constructors read these fields from.
-            swd_disable = (UInt16)((UInt16)arrEfuse[0xAC] | ((UInt16)arrEfuse[0xAD] << 8));
-            enc_enable = (UInt16)((UInt16)arrEfuse[0xAE] | ((UInt16)arrEfuse[0xAF] << 8));
+            // The 4 mode-control bytes at the start, as the file-based constructors read them.
+            swd_disable = (UInt16)((UInt16)arrEfuse[0] | ((UInt16)arrEfuse[1] << 8));
+            enc_enable = (UInt16)((UInt16)arrEfuse[2] | ((UInt16)arrEfuse[3] << 8));
         }
 
         public EfuseDataInfo(bool bEnc, string strKeyInfo, string strMode)

@@ -85,7 +85,7 @@ namespace MeltaTec
             string strDataValue = "";
             string strOut = "";
 
-            if(fwInfo != null)
+            if(fwInfo?.imgInfo != null)
             {
                 strDataValue = StringPro.GetArrayLog(arrEncType);
                 strOut += "UserEncConfig(52 Bytes):   \r\n" + strDataValue;

@@ -33,10 +33,10 @@ namespace MeltaTec
         {
             arrFirmWare = StringPro.BinFileRead(strFwPath);
 
-            checksum = ArrPro.GetChecksum( arrFirmWare, 0, arrFirmWare.Length );
-
             if (arrFirmWare != null)
             {
+                checksum = ArrPro.GetChecksum( arrFirmWare, 0, arrFirmWare.Length );
+
                 //解析固件类型
                 firmware_type = GetFirmwareType(arrFirmWare);
                 // A recognised type is the only case where the trailing blocks are parsed, so

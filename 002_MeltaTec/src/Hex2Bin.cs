@@ -400,19 +400,20 @@ namespace MeltaTec
 
             Hex2BinUnit hu = null;
 
-            String strDstPath = Path.GetDirectoryName(strSrcPath) + @"\" + Path.GetFileNameWithoutExtension(strSrcPath) + ".bin";
-
-            UInt32 baseAddr = 0;
             strLog = "";
-
-            // The staging buffer is 1 MiB, so the total data bytes must fit within it.
-            Byte[] arrDataSrc = new Byte[1024 * 1024];
 
             //为空检测
             if (String.Empty == strSrcPath)
             {
                 return false;
             }
+
+            String strDstPath = Path.GetDirectoryName(strSrcPath) + @"\" + Path.GetFileNameWithoutExtension(strSrcPath) + ".bin";
+
+            UInt32 baseAddr = 0;
+
+            // The staging buffer is 1 MiB, so the total data bytes must fit within it.
+            Byte[] arrDataSrc = new Byte[1024 * 1024];
 
             //文件传入
             String strInputFile = strSrcPath;

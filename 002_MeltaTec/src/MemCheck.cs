@@ -85,7 +85,7 @@ namespace MeltaTec
             strDataValue = StringPro.GetArrayLog(arrMemCheck);
             strOut += "MemCheckConfig(52 Bytes):   \r\n" + strDataValue;
 
-            if (fwInfo != null)
+            if (fwInfo?.imgInfo != null)
             {
                 strOut += "MemCheck_Fw_Checksum  " + fwInfo.checksum.ToString("X2").PadLeft(8, '0') +
                 "    Test_Fw_SaveAddr  " + cur_load_addr.ToString("X2").PadLeft(8, '0') + "\r\n";
