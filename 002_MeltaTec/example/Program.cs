@@ -90,8 +90,59 @@ namespace MeltaTecExample
                 Console.Write("transmit: " + StringPro.GetArrayLog(dtm.BuildTrans(para)) + "test end: " + StringPro.GetArrayLog(dtm.BuildTestEnd()));
                 return 0;
             }
-            Console.WriteLine("usage: MeltaTecExample uart PORT IMAGE | hex2bin FILE.hex | image FILE | efuse FILE | efusedata KEYFILE CONTROLFILE | nvds FOLDER | crc FILE | dtm CHANNEL");
+            if (args.Length == 4 && cmd == "offline")
+            {
+                return Offline(args[1], args[2], args[3]);
+            }
+            if (args.Length == 2 && cmd == "offline")
+            {
+                return ShowOffline(File.ReadAllBytes(args[1])) == null ? 1 : 0;
+            }
+            Console.WriteLine("usage: MeltaTecExample uart PORT IMAGE | offline FIRMWARE BTFIRMWARE OUT | offline CONFIG | hex2bin FILE.hex | image FILE | efuse FILE | efusedata KEYFILE CONTROLFILE | nvds FOLDER | crc FILE | dtm CHANNEL");
             return 2;
+        }
+
+        /// <summary>
+        /// Builds the offline programmer's config image with the DUT firmware, an erase range, the
+        /// crystal and RSSI tests and the BT firmware, writes it to OUT and reads it back.
+        /// </summary>
+        private static int Offline(string firmware, string btFirmware, string outFile)
+        {
+            OffLineData cfg = new OffLineData();
+            cfg.dut_fw = new DutFwInfo(0x01010000, firmware);
+            cfg.erase_data.EraseCnt = 1;
+            cfg.erase_data.EraseMode = 1;
+            cfg.erase_data.ListEraseConfig[0] = new EraseItem(false, 0x01010000, 0x01020000);
+            cfg.erase_data.EraseIntTimeout = 3000;
+            cfg.erase_data.EraseExtTimeout = 5000;
+            cfg.erase_data.UpdateArr();
+            cfg.test_data.xo_enable = 1;
+            cfg.test_data.xo_cnt_limit = 5;
+            cfg.test_data.rssi_enable = 1;
+            cfg.test_data.rssi_limit = -70;
+            cfg.test_data.UpdateArr();
+            cfg.bt_data = new BtFwCfg(1, 0, 2, 115200, 0x01080000, btFirmware);
+            File.WriteAllBytes(outFile, cfg.ToArr());
+            string built = cfg.GetDetailInfo() + cfg.bt_data.ToString();
+            string read = ShowOffline(File.ReadAllBytes(outFile));
+            Console.WriteLine("read back equals built: " + (built == read));
+            return built == read ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Prints the description of a config image, or says why it cannot.
+        /// </summary>
+        private static string ShowOffline(byte[] image)
+        {
+            OffLineData cfg = new OffLineData(image);
+            if (cfg.efuse_data == null)
+            {
+                Console.WriteLine("config image too short: " + image.Length + " bytes, " + cfg.len + " needed");
+                return null;
+            }
+            string text = cfg.GetDetailInfo() + cfg.bt_data.ToString();
+            Console.Write(text);
+            return text;
         }
 
         /// <summary>

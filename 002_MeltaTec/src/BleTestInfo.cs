@@ -48,6 +48,16 @@ namespace MeltaTec
             arrTestData = new byte[16];
         }
 
+        /// <summary>
+        /// Fills the 16 bytes in field order: the crystal test's eight bytes, then the PA and RSSI
+        /// test's eight.
+        /// </summary>
+        public void UpdateArr()
+        {
+            arrTestData = new byte[] { xo_sample_io, xo_sample_pin, xo_cnt_limit, xo_enable, (byte)(xo_write_nvds ? 1 : 0), xo_repeat_cnt, xo_repeat_thrshold, ReservedXo,
+                pa_input_io, pa_input_pin, pa_output_io, pa_output_pin, pa_enable, (byte)rssi_limit, rssi_enable, Reserved };
+        }
+
         /// <returns>标签，文本框显示</returns>
         public override string ToString()
         {

@@ -917,6 +917,9 @@ namespace MeltaTec
             retry_data = new RetryInfo();
             Array.Copy(pData, RETRY_INFO_OFFSET, retry_data.arrRetryData, 0, 3);
 
+            bt_data = new BtFwCfg();
+            Array.Copy(pData, BT_INFO_OFFSET, bt_data.arrBtData, 0, BT_INFO_LEN);
+
             Array.Copy(pData, SUM_DATA_INFO_OFFSET, tem, 0, 4);
             // The stored checksum is read little-endian into an int, so stored values of
             // 0x80000000 and above become negative.
