@@ -45,6 +45,30 @@ namespace Tests
         }
 
         [Fact]
+        public void WithLoopTheTestGoesOnUntilStopEndsItOnTheChip()
+        {
+            using (FormMain main = new FormMain())
+            {
+                main.Show();
+                TestEnv.Field<Button>(main, "btPort").PerformClick();
+                var chip = SeriaUpdate.SerialPortUpdate.Chip;
+                chip.Requests.Clear();
+                using (FormHoping form = new FormHoping())
+                {
+                    form.Show();
+                    TestEnv.Field<CheckBox>(form, "cbLoopFreq").Checked = true;
+                    TestEnv.Field<Button>(form, "btStart").PerformClick();
+                    Assert.True(TestEnv.WaitFor(() => chip.Requests.Count(r => r[0] == 0x01 && r[1] == 0x34) > 45, 10000), "looping");
+                    TestEnv.Field<Button>(form, "btStop").PerformClick();
+                    Assert.True(TestEnv.WaitFor(() => TestEnv.Field<Button>(form, "btStart").Enabled, 3000), "start enabled");
+                    Assert.True(TestEnv.WaitFor(() => !chip.Transmitting, 3000), "stopped");
+                }
+                TestEnv.Field<Button>(main, "btPort").PerformClick();
+                main.Close();
+            }
+        }
+
+        [Fact]
         public void AChipThatDoesNotAnswerFailsTheCommand()
         {
             Global.serialproc.OpenSeriaPort();
