@@ -175,57 +175,8 @@ namespace MeltaTec
         /// Same as the other constructor, except the startup path is fixed to "C". Dump files
         /// therefore go under "C\DumpFile".
         /// </summary>
-        public UartPro(string PortName, string strBaudRate)
+        public UartPro(string PortName, string strBaudRate) : this("C", PortName, strBaudRate)
         {
-            strCurErrInfo = "";
-            strStartupPath = "C";
-            CommInited = false;
-            CommSerialPort = new System.IO.Ports.SerialPort();
-            switch (PortName)
-            {
-                case "":
-                    {
-                        string[] strPortName = System.IO.Ports.SerialPort.GetPortNames();
-                        foreach (string str in strPortName)
-                        {
-                            CommSerialPort.PortName = str;
-                            break;
-                        }
-                        CommSerialPort.BaudRate = 921600;
-                        CommSerialPort.DataBits = 8;
-                        CommSerialPort.Parity = System.IO.Ports.Parity.None;
-                        CommSerialPort.StopBits = System.IO.Ports.StopBits.One;
-                        break;
-                    }
-                default:
-                    {
-                        CommSerialPort.PortName = PortName;
-                        CommSerialPort.BaudRate = System.Convert.ToInt32(strBaudRate);
-                        CommSerialPort.DataBits = 8;
-                        CommSerialPort.Parity = System.IO.Ports.Parity.None;
-                        CommSerialPort.StopBits = System.IO.Ports.StopBits.One;
-                        break;
-                    }
-            }
-            // Both branches need the buffers, events and timers.
-            RxIdx = 0;
-            ProcIdx = 0;
-            RevBuffer = new byte[MAX_REV_LENGTH];
-            SendBuffer = new byte[MAX_SEND_LENGTH];
-
-            AspenInRxIdx = 0;
-            AspenInBuffer = new byte[MAX_REV_LENGTH];
-
-            tokenSource = new CancellationTokenSource();
-            resetEvent = new ManualResetEvent(false);
-            token = tokenSource.Token;
-            _interval = 30;
-            time_ms = 10000; // maximum 10 seconds
-
-            UartEvent = new EventAggregator.UartEventNotifier();
-            UartSendEvent = new EventAggregator.UartEventNotifier();
-
-            DfuEnvInit();
         }
         #endregion
 
