@@ -35,6 +35,15 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Opens and closes the update port once, which puts its chip stand-in behind it.
+        /// </summary>
+        private static void ReachTheChip()
+        {
+            Global.dtm_update.OpenSeriaPort();
+            Global.dtm_update.CloseSeriaPort();
+        }
+
         [Fact]
         public void UpdateWritesTheImageIntoTheChipsFlash()
         {
@@ -53,9 +62,8 @@ namespace Tests
         {
             string path = Path.Combine(TestEnv.Dir, "plain.bin");
             File.WriteAllBytes(path, TestEnv.Image(2000, 0x01004000, "plain"));
-            Global.dtm_update.OpenSeriaPort();
+            ReachTheChip();
             var chip = SeriaUpdate.SerialPortUpdate.Chip;
-            Global.dtm_update.CloseSeriaPort();
             chip.Efuse[339] = 1;
             try
             {
@@ -72,9 +80,8 @@ namespace Tests
         {
             string path = Path.Combine(TestEnv.Dir, "app2.bin");
             File.WriteAllBytes(path, TestEnv.Image(2000, 0x01004000, "x"));
-            Global.dtm_update.OpenSeriaPort();
+            ReachTheChip();
             var chip = SeriaUpdate.SerialPortUpdate.Chip;
-            Global.dtm_update.CloseSeriaPort();
             chip.ReplyDelayMs = 0;
             try
             {
