@@ -56,8 +56,15 @@ namespace DTM
             }
         }
 
+        /// <summary>
+        /// Starts the loop once; later calls leave it to PauseSend and ContinueSend.
+        /// </summary>
         public void StartIspCheck()
         {
+            if (loop_send_thread != null)
+            {
+                return;
+            }
             loop_send_thread = new Thread(() =>
             {
                 StartTask();
