@@ -2,10 +2,10 @@
 // when the build is not on Windows: under Mono on Linux a serial port cannot reach a device that is
 // not there, and DataReceived is never raised. Each port name leads to a ChipStandIn (Chip.cs), a
 // stand-in for the BLE chip, which answers what is written and raises DataReceived for its replies
-// on another thread. Only the members the project calls are here.
+// on the port's own thread. Only the members the project calls are here.
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace System.IO.Ports
 {
@@ -29,7 +29,8 @@ namespace System.IO.Ports
         public event SerialDataReceivedEventHandler DataReceived;
 
         private readonly Queue<byte> rx = new Queue<byte>();
-        private Task delivery = Task.FromResult(0);
+        private readonly BlockingCollection<KeyValuePair<byte[], int>> pending = new BlockingCollection<KeyValuePair<byte[], int>>();
+        private Thread deliverer;
 
         /// <summary>
         /// The ports that have a chip behind them: COM5 by default, or the names in the
@@ -96,32 +97,42 @@ namespace System.IO.Ports
 
         /// <summary>
         /// Hands data from the chip to the port a few milliseconds later, in order, and raises
-        /// DataReceived on a worker thread.
+        /// DataReceived on the port's own delivery thread, which no worker-pool wait can hold up.
         /// </summary>
         public void Deliver(byte[] data, int delayMs)
         {
-            lock (rx)
+            lock (pending)
             {
-                delivery = delivery.ContinueWith(t =>
+                if (deliverer == null)
                 {
-                    Thread.Sleep(delayMs);
-                    if (!IsOpen)
+                    deliverer = new Thread(DeliverLoop) { IsBackground = true };
+                    deliverer.Start();
+                }
+            }
+            pending.Add(new KeyValuePair<byte[], int>(data, delayMs));
+        }
+
+        private void DeliverLoop()
+        {
+            foreach (KeyValuePair<byte[], int> item in pending.GetConsumingEnumerable())
+            {
+                Thread.Sleep(item.Value);
+                if (!IsOpen)
+                {
+                    continue;
+                }
+                lock (rx)
+                {
+                    foreach (byte b in item.Key)
                     {
-                        return;
+                        rx.Enqueue(b);
                     }
-                    lock (rx)
-                    {
-                        foreach (byte b in data)
-                        {
-                            rx.Enqueue(b);
-                        }
-                    }
-                    SerialDataReceivedEventHandler handler = DataReceived;
-                    if (handler != null)
-                    {
-                        handler(this, null);
-                    }
-                });
+                }
+                SerialDataReceivedEventHandler handler = DataReceived;
+                if (handler != null)
+                {
+                    handler(this, null);
+                }
             }
         }
     }
