@@ -172,12 +172,7 @@ namespace System.IO.Ports
             {
                 return 0;
             }
-            int sum = 0;
-            for (int i = 2; i < len + 6; i++)
-            {
-                sum += input[i];
-            }
-            if ((sum & 0xFFFF) != (input[len + 6] | input[len + 7] << 8))
+            if ((Sum(input, len + 6) & 0xFFFF) != (input[len + 6] | input[len + 7] << 8))
             {
                 return 2;
             }
@@ -187,10 +182,7 @@ namespace System.IO.Ports
             {
                 // The probe's answer: status and the probe's text, with a length field one short.
                 probeText = payload;
-                byte[] res = new byte[len + 1];
-                res[0] = 1;
-                payload.CopyTo(res, 1);
-                Reply(port, Frame(0, res, len));
+                Reply(port, Frame(0, Join((byte)1, payload), len));
             }
             else
             {
@@ -218,14 +210,23 @@ namespace System.IO.Ports
             frame[4] = (byte)lenField;
             frame[5] = (byte)(lenField >> 8);
             payload.CopyTo(frame, 6);
-            int sum = 0;
-            for (int i = 2; i < frame.Length - 2; i++)
-            {
-                sum += frame[i];
-            }
+            int sum = Sum(frame, frame.Length - 2);
             frame[frame.Length - 2] = (byte)sum;
             frame[frame.Length - 1] = (byte)(sum >> 8);
             return frame;
+        }
+
+        /// <summary>
+        /// The frame's checksum: the sum of its bytes from the id up to end.
+        /// </summary>
+        private static int Sum(IList<byte> frame, int end)
+        {
+            int sum = 0;
+            for (int i = 2; i < end; i++)
+            {
+                sum += frame[i];
+            }
+            return sum;
         }
 
         private static uint U32(byte[] p, int i)
