@@ -281,10 +281,15 @@ namespace MeltaTec
         }
         /// <summary>
         /// The thread only launches the looping Task and then ends. stw starts here, but no frame
-        /// is sent until ContinueSend opens the gate.
+        /// is sent until ContinueSend opens the gate. One loop serves every call; a new loop per
+        /// call would send in parallel.
         /// </summary>
         public void StartIspCheck() 
         {
+            if (loop_send_thread != null)
+            {
+                return;
+            }
             loop_send_thread = new Thread(() =>
             {
                 StartTask();
@@ -424,11 +429,7 @@ namespace MeltaTec
             // Clears a busy flag that an earlier interrupted send may have left set, which would
             // otherwise reject every ISP frame.
             Interlocked.Exchange(ref inSendData, 0);
-            // One resend loop serves every call; a new loop per call would send in parallel.
-            if (loop_send_thread == null)
-            {
-                StartIspCheck();
-            }
+            StartIspCheck();
             if (bReset)
             {
                 AutoResetDev();
