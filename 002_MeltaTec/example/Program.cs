@@ -12,7 +12,8 @@ namespace MeltaTecExample
     {
         private static bool Show(string name, bool ok, FunRetInfo info)
         {
-            Console.WriteLine(name + ": " + (ok ? "ok" : "FAIL") + "  " + info.strErrInfo.Trim());
+            // A call that succeeds may leave the text of a step it passed in strErrInfo.
+            Console.WriteLine(name + ": " + (ok ? "ok" : "FAIL  " + info.strErrInfo.Trim()));
             info.strErrInfo = "";
             return ok;
         }
