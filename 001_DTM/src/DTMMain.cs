@@ -404,7 +404,7 @@ namespace DTM
             pdfuStart.data_len = totalLen;
             pdfuStart.check_sum = 0x00;
             int i = 0;
-            for (int j = 0; j < (totalLen - 1); j++)
+            for (int j = 0; j < totalLen; j++)
             {
                 pdfuStart.arrayData[i++] = binArray[appAddr + j];
             }
@@ -818,7 +818,7 @@ namespace DTM
             pdfuStart.data_len = totalLen;
             pdfuStart.check_sum = 0x00;
             int i = 0;
-            for (int j = 0; j < (totalLen - 1); j++)
+            for (int j = 0; j < totalLen; j++)
             {
                 pdfuStart.arrayData[i++] = binArray[appAddr + j];
             }

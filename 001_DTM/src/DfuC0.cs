@@ -214,10 +214,8 @@ namespace DTM
 
             int cmd = 0x11;
 
-            // The payload length is sized from hex.Length, not from len. When strData holds more
-            // bytes than len, the extra trailing payload bytes stay zero, yet they are still
-            // counted in the header length and checksum.
-            int tmp_len = hex.Length + 6;
+            // The payload is the address, the count and the first len data bytes.
+            int tmp_len = len + 6;
 
             int checksum = 0;
             byte[] tx = new byte[tmp_len + 8];
@@ -485,9 +483,8 @@ namespace DTM
         }
 
         /// <summary>
-        /// Flash write request under command 0x26. Only the 6-byte address and count header goes
-        /// into arrayData, and no data bytes are copied. cDfuFrameInfo(frame_len) is assumed to
-        /// allocate at least frame_len bytes, and the unfilled bytes go out as they are.
+        /// Flash write request under command 0x26: the 6-byte address and count header, then the
+        /// first len data bytes.
         /// </summary>
         public byte[] FlashUpdateFrame(string strAddr, string strData, string strLen)
         {
@@ -516,6 +513,10 @@ namespace DTM
 
             infoFrame.arrayData[byte_index++] = (byte)((len & 0x00ff));
             infoFrame.arrayData[byte_index++] = (byte)((len & 0xff00) >> 8);
+            for (int i = 0; i < len; i++)
+            {
+                infoFrame.arrayData[byte_index++] = hex[i];
+            }
 
             byte[] infoTX = new byte[frame_len + 8];
 

@@ -255,16 +255,15 @@ namespace DTM
             int addr = Convert.ToInt32(strAddr, 16);
             int data_len = Convert.ToInt32(strLen);
 
-            // Returns null when the declared count is larger than the bytes parsed. A count
-            // smaller than the parsed bytes is allowed: the count field carries strLen, while the
-            // frame length still covers all the parsed bytes.
+            // Returns null when the declared count is larger than the bytes parsed. Only the first
+            // strLen bytes are sent; any extra bytes are ignored.
             if (data_len > tmpDataArray.Length)
             {
                return null;
             }
             // The 6 extra bytes are the address and count fields. For example, 16 data bytes give
             // a length of 22 and a 30-byte frame.
-            ushort len = (ushort)(tmpDataArray.Length + 6);
+            ushort len = (ushort)(data_len + 6);
             cDfuFrameInfo info = new cDfuFrameInfo(len);
             info.cmd_type = 0x0011;
             info.data_len = len;
@@ -276,7 +275,7 @@ namespace DTM
             info.arrayData[offset++] = (byte)((addr >> 24) & 0xff);
             info.arrayData[offset++] = (byte)(data_len & 0xff);
             info.arrayData[offset++] = (byte)((data_len >> 8) & 0xff);
-            for (int i = 0; i < tmpDataArray.Length; i++)
+            for (int i = 0; i < data_len; i++)
             {
                 info.arrayData[offset++] = tmpDataArray[i];
             }
@@ -675,8 +674,8 @@ namespace DTM
         }
 
         /// <summary>
-        /// Command 0x23 with a 40-byte payload that has no leading 0 byte. Only len-1 = 39 trailer
-        /// bytes are copied from the image.
+        /// Command 0x23 with a 40-byte payload that has no leading 0 byte: all 40 bytes come from
+        /// the image's trailer.
         /// </summary>
         public byte[] ProgramStartFrameBuildEx(byte[] binArray, bool bEncrpted)
         {
@@ -697,7 +696,7 @@ namespace DTM
             info.data_len = len;
             info.check_sum = 0;
             int m = 0;
-            for (int k = 0; k < len-1; k++)
+            for (int k = 0; k < len; k++)
             {
                 info.arrayData[m++] = binArray[end_readidx + k];
             }
@@ -939,10 +938,9 @@ namespace DTM
             info.arrayData[offset++] = (byte)((addr >> 8) & 0xff);
             info.arrayData[offset++] = (byte)((addr >> 16) & 0xff);
             info.arrayData[offset++] = (byte)((addr >> 24) & 0xff);
-            // The count field carries the number of parsed bytes, while only data_len bytes are
-            // copied. The two differ when strData holds more bytes than strLen.
-            info.arrayData[offset++] = (byte)(tmpDataArray.Length & 0xff);
-            info.arrayData[offset++] = (byte)((tmpDataArray.Length >> 8) & 0xff);
+            // The count field carries data_len, the number of bytes copied below.
+            info.arrayData[offset++] = (byte)(data_len & 0xff);
+            info.arrayData[offset++] = (byte)((data_len >> 8) & 0xff);
             for (int k = 0; k < data_len; k++)
             {
                 info.arrayData[offset++] = tmpDataArray[k];

@@ -495,13 +495,13 @@ namespace DTM
             SENT[0] = 0x01;
             SENT[1] = 0x31;
             SENT[2] = 0xFC;
-            SENT[3] = 0x06;
+            SENT[3] = 0x07;
             SENT[4] = 0xFF;
             SENT[5] = 0xFF;
             SENT[6] = 0x01;
             SENT[7] = 0x00;
             SENT[8] = ch;
-            SENT[9] = ch;
+            SENT[9] = power;
             SENT[10] = 0x00;
 
             return SENT;

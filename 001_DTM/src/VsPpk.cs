@@ -29,22 +29,23 @@ namespace DTM
             byte[] data = { 0x01, (byte)dtm_opcode, (byte)(dtm_opcode >> 8), 0x00 };
             return data;
         }
-        public byte[] BuildTrans(byte freq)
+        public byte[] BuildTrans(byte freq, byte len = 0, byte payload = 0)
         {
             //DTM发送帧构建
-            UInt16 dtm_opcode = (UInt16)Const.DTM_REV_OPCODE;
-            // Frame with one parameter: for example, freq 5 gives 01 1D 20 01 05.
-            byte[] data = { 0x01, (byte)dtm_opcode, (byte)(dtm_opcode >> 8), 0x01, freq };
+            UInt16 dtm_opcode = (UInt16)Const.DTM_TRANS_OPCODE;
+            // Channel, payload length and payload pattern: for example, freq 5 gives 01 1E 20 03
+            // 05 00 00.
+            byte[] data = { 0x01, (byte)dtm_opcode, (byte)(dtm_opcode >> 8), 0x03, freq, len, payload };
             return data;
         }
         public void HandleTrans( byte[] freq)
         {
         }
-        public byte[] BuildEnhancedTrans(byte freq)
+        public byte[] BuildEnhancedTrans(byte freq, byte len = 0, byte payload = 0, byte phy = 1)
         {
             //DTM发送帧构建
-            UInt16 dtm_opcode = (UInt16)Const.DTM_REV_OPCODE;
-            byte[] data = { 0x01, (byte)dtm_opcode, (byte)(dtm_opcode >> 8), 0x01, freq };
+            UInt16 dtm_opcode = (UInt16)Const.DTM_ENTRANS_OPCODE;
+            byte[] data = { 0x01, (byte)dtm_opcode, (byte)(dtm_opcode >> 8), 0x04, freq, len, payload, phy };
             return data;
         }
         public void HandleEnhancedTrans(byte[] freq)

@@ -23,11 +23,11 @@ namespace DTM
             return sendHci;
         }
 
-        public byte[] BuildTrans(byte freq)
+        public byte[] BuildTrans(byte freq, byte len = 0, byte payload = 0)
         {
-            // freq is passed through unchanged as the one parameter byte; Direct Test Mode
-            // channels run 0 to 39, 2402 + 2×N MHz.
-            byte[] sendHci = new byte[] { 0x01, 0x1d, 0x20, 0x01, freq};
+            // freq is passed through unchanged as the channel byte; Direct Test Mode channels run
+            // 0 to 39, 2402 + 2×N MHz. Then the payload length and the payload pattern.
+            byte[] sendHci = new byte[] { 0x01, 0x1e, 0x20, 0x03, freq, len, payload };
             return sendHci;
         }
 
@@ -36,9 +36,9 @@ namespace DTM
 
         }
 
-        public byte[] BuildEnhancedTrans(byte freq)
+        public byte[] BuildEnhancedTrans(byte freq, byte len = 0, byte payload = 0, byte phy = 1)
         {
-            byte[] sendHci = new byte[] { 0x01, 0x1d, 0x20, 0x01, freq};
+            byte[] sendHci = new byte[] { 0x01, 0x34, 0x20, 0x04, freq, len, payload, phy };
             return sendHci;
         }
 
