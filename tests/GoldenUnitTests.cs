@@ -25,11 +25,16 @@ namespace Tests
         [Fact]
         public void ResetDutIsAnsweredAndLoggedAndFailsWhileThePortIsClosed()
         {
+            // Before the reply the unit sends a header whose length no package can have.
+            string noise = System.IO.Path.Combine(TestEnv.Dir, "gu-noise.bin");
+            System.IO.File.WriteAllBytes(noise, new byte[] { 0x44, 0x47, 0x01, 0x00, 0xFF, 0xFF });
+            System.Environment.SetEnvironmentVariable("DTM_CHIP_OUTPUT", noise);
             using (FormMain main = new FormMain())
             {
                 main.Show();
                 PltGuPro gu = TestEnv.Field<PltGuPro>(main, "pltGu");
                 TestEnv.Field<Button>(main, "btGuPort").PerformClick();
+                System.Environment.SetEnvironmentVariable("DTM_CHIP_OUTPUT", null);
                 Assert.True(gu.CheckPortIsOpen());
                 var chip = gu.SerialPortMain.Chip;
                 int resets = chip.DutResets;

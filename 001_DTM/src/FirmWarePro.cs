@@ -100,7 +100,7 @@ namespace DTM
         {
             stw.Stop();
             tokenSource.Cancel();
-            UpdateThread.Abort();
+            UpdateThread?.Abort();
         }
 
 

@@ -101,14 +101,15 @@ namespace DTM
 
         /// <summary>
         /// Called from Stop, from form closing and from the loop task. The token is cancelled
-        /// before the device is told to end the test.
+        /// before the device is told to end the test, and the event is set so a paused loop wakes
+        /// and sees it.
         /// </summary>
         public void CancelSend()
         {
             this.bTesting = false;
             this.stw.Stop();
             this.tokenSource.Cancel();
-            this.resetEvent.Dispose();
+            this.resetEvent.Set();
             this.loop_send_thread.Abort();
 
             FunRetInfo fun_info = new FunRetInfo();
@@ -148,21 +149,21 @@ namespace DTM
             // Writes the shared settings, so the last channel used stays stored after the test.
             Global.usersets.dtm_para.transPara.trans_freq = idx;
 
+            // A transmit the chip does not take ends the test.
             FunRetInfo after_fun = new FunRetInfo();
             if (Global.usersets.dtm_para.protocol_type == 1)
             {
-                Global.dtm_seria.TransmitV2(
+                return Global.dtm_seria.TransmitV2(
 Global.usersets.dtm_para.transPara,
 ref after_fun);
             }
             else
             {
-                Global.dtm_seria.TransmitV4(
+                return Global.dtm_seria.TransmitV4(
 Global.usersets.dtm_para.transPara,
 Global.usersets.dtm_para.transPara.antenna_para,
 ref after_fun);
             }
-            return true;
 
         }
 
@@ -172,6 +173,9 @@ ref after_fun);
             lock (this._HopingLock)
             {
                 this.hoping_idx = 0;
+                // The task keeps the token of its own run: a Start right after a Stop replaces the
+                // field, and the stopped task must end without cancelling the new run.
+                CancellationToken token = this.token;
                 Task.Factory.StartNew(() =>
                 { //async task
                     // Polls every 5 ms, so a hop fires at the interval plus up to about 5 ms. For
@@ -180,7 +184,10 @@ ref after_fun);
                     {
                         if (token.IsCancellationRequested)
                         {
-                            this.CancelSend();
+                            if (token == this.token)
+                            {
+                                this.CancelSend();
+                            }
 
                             Global.eventAggregator.Publish(this.stopUiPro);
                             break;
@@ -189,7 +196,10 @@ ref after_fun);
                         this.resetEvent.WaitOne();
                         if (token.IsCancellationRequested)
                         {
-                            this.CancelSend();
+                            if (token == this.token)
+                            {
+                                this.CancelSend();
+                            }
                             Global.eventAggregator.Publish(this.stopUiPro);
                             break;
                         }

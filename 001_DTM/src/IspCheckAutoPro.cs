@@ -104,9 +104,13 @@ namespace DTM
             resetEvent.Set();
         }
 
+        /// <summary>
+        /// Opens the event before cancelling, so a paused loop wakes and sees the cancellation.
+        /// </summary>
         public void CancelSend()
         {
             stw.Stop();
+            resetEvent.Set();
             tokenSource.Cancel();
             loop_send_thread.Abort();
         }

@@ -89,8 +89,9 @@ namespace DTM
         }
 
         /// <summary>
-        /// The timer is stopped first so it cannot fire again during teardown. Closing the port
-        /// last also ends the SeriaDataProc loop.
+        /// The timer is stopped first so it cannot fire again during teardown. The event is set
+        /// after the cancel, so a task waiting for an ack wakes and ends. Closing the port last
+        /// also ends the SeriaDataProc loop.
         /// </summary>
         public void CancelSend()
         {
@@ -99,6 +100,7 @@ namespace DTM
             if (tokenSource != null)
             {
                 tokenSource.Cancel();
+                resetEvent.Set();
             }
             if (UpdateThread != null)
             {
@@ -197,6 +199,7 @@ namespace DTM
                 SerialPortMain.StopBits = StopBits.One;
             }
 
+            SerialPortMain.DataReceived -= SerialDataReceived;
             SerialPortMain.DataReceived += SerialDataReceived;
             SerialPortMain.ReadTimeout = 100;
             SerialPortMain.ReadBufferSize = MAX_REV_LENGTH;
@@ -219,8 +222,10 @@ namespace DTM
                     ReiveThread.IsBackground = true;
 
                     // FrmIdx is reset before the update thread starts so the frame count begins at
-                    // zero.
+                    // zero, and a token cancelled by an earlier timeout is replaced.
                     FrmIdx = 0;
+                    tokenSource = new CancellationTokenSource();
+                    token = tokenSource.Token;
                     UpdateThread = new Thread(() => { this.StartTask(); });
                     UpdateThread.Start();
                 }
@@ -298,6 +303,7 @@ namespace DTM
             }
             catch (Exception)
             {
+                Interlocked.Exchange(ref inSendPureData, 0);
                 return false;
             }
 
@@ -333,7 +339,7 @@ namespace DTM
                     // byte with wrap-around.
                     if ((SerialBufferRxIdx + len) <= MAX_REV_LENGTH)
                     {
-                        readBuffer.CopyTo(SerialBuffer, SerialBufferRxIdx);
+                        Array.Copy(readBuffer, 0, SerialBuffer, SerialBufferRxIdx, len);
                     }
                     else
                     {
@@ -341,8 +347,8 @@ namespace DTM
                             SerialBuffer[(SerialBufferRxIdx + i) % SerialBuffer.Length] = readBuffer[i];
                     }
 
-                    SerialBufferRxIdx += len;
-                    SerialBufferRxIdx %= MAX_REV_LENGTH;
+                    // One store, so the reading thread never sees the index past the ring's end.
+                    SerialBufferRxIdx = (SerialBufferRxIdx + len) % MAX_REV_LENGTH;
 
                 }
 
@@ -469,19 +475,21 @@ namespace DTM
 
         /// <summary>
         /// The task waits for an ack to set resetEvent and then sends one frame. Once FrmIdx
-        /// reaches FrmNum it only arms the timer for the end ack.
+        /// reaches FrmNum it only arms the timer for the end ack. The task keeps the token it
+        /// started with, and leaves the event reset for the next task.
         /// </summary>
         public void StartTask()
         {
             lock (_objLock)
             {
+                CancellationToken token = this.token;
                 Task.Factory.StartNew(() =>
                 {
                     while (true)
                     {
                         if (token.IsCancellationRequested)
                         {
-                            resetEvent.Dispose();
+                            resetEvent.Reset();
                             return;
                         }
                         resetEvent.WaitOne();
@@ -490,9 +498,11 @@ namespace DTM
                         // while the task is blocked.
                         if (token.IsCancellationRequested)
                         {
-                            resetEvent.Dispose();
+                            resetEvent.Reset();
                             return;
                         }
+                        // The next frame waits for the next ack.
+                        resetEvent.Reset();
 
                         if (FrmIdx == FrmNum)
                         {
@@ -502,7 +512,7 @@ namespace DTM
 
                         if (false == Execute())
                         {
-                            resetEvent.Dispose();
+                            resetEvent.Reset();
                             FrmIdx = 0;
                             Log("Send Fail !\r\n");
                             break;
@@ -585,8 +595,14 @@ namespace DTM
                     wFrameLen |= (UInt32)(AspenInBuffer[i + 5] << 8);
 
                     // Bytes before the preamble are still discarded by the shift below. The
-                    // incomplete frame then waits for more input.
-                    if (((i + wFrameLen + 8) > AspenInRxIdx))
+                    // incomplete frame then waits for more input. A length longer than any
+                    // package can hold is a corrupt header, skipped like a bad checksum.
+                    if (wFrameLen > MeltaTec.Const.DFU_REVPKG_MAXLEN)
+                    {
+                        parse_status = 3;
+                        i += 2;
+                    }
+                    else if (((i + wFrameLen + 8) > AspenInRxIdx))
                     {
                         parse_status = 1;   //接收不完整
                     }

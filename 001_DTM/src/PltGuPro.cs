@@ -122,8 +122,8 @@ namespace DTM
         //==========================Start Define======================
         private void WaitAckTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // This cancels the shared token, aborts the start thread and closes the port, so any
-            // later send fails until the port is reopened.
+            // This cancels the token, aborts the start thread and closes the port, so any later
+            // send fails until the port is reopened, which brings a new token.
             CancelSend();
             Log("Update Failed:timeout \r\n");
         }
@@ -134,6 +134,8 @@ namespace DTM
             if (tokenSource != null)
             {
                 tokenSource.Cancel();
+                // Wakes a start task that waits for an ack, so it sees the cancel and ends.
+                resetEvent.Set();
             }
             if (GuStartThread != null)
             {
@@ -248,8 +250,11 @@ namespace DTM
                     ReiveThread = new Thread(SeriaDataProc);
                     ReiveThread.Start();
                     ReiveThread.IsBackground = true;
-                    // Frame counting restarts from zero on each successful open.
+                    // Frame counting restarts from zero on each successful open, with a token that
+                    // no earlier timeout has cancelled.
                     FrmIdx = 0;
+                    tokenSource = new CancellationTokenSource();
+                    token = tokenSource.Token;
                 }
                 catch (System.Exception)
                 {
@@ -339,6 +344,7 @@ namespace DTM
             }
             catch (System.Exception)
             {
+                System.Threading.Interlocked.Exchange(ref inSendPureData, 0);
 				return false;
             }
 		}
@@ -366,7 +372,7 @@ namespace DTM
                         // ring is empty.
                         if (SerialBufferRxIdx + len <= MAX_REV_LENGTH)
                         {
-                            byteRead.CopyTo(SerialBuffer, SerialBufferRxIdx);
+                            Array.Copy(byteRead, 0, SerialBuffer, SerialBufferRxIdx, len);
                         }
                         else
                         {
@@ -375,10 +381,10 @@ namespace DTM
                                 SerialBuffer[(SerialBufferRxIdx + i) % SerialBuffer.Length] = byteRead[i];
                             }
                         }
-                        SerialBufferRxIdx += len;
                         // For example, with RxIdx 3000 and 100 new bytes, the bytes land at
-                        // 3000..3071 and 0..27, and RxIdx becomes 28.
-                        SerialBufferRxIdx %= MAX_REV_LENGTH;
+                        // 3000..3071 and 0..27, and RxIdx becomes 28, in one store, so the
+                        // reading thread never sees it past the ring's end.
+                        SerialBufferRxIdx = (SerialBufferRxIdx + len) % MAX_REV_LENGTH;
                     }
                     else
                     {
@@ -492,15 +498,17 @@ namespace DTM
         {
             lock(_objLock)
             {
-                // The loop sends one frame, then blocks on resetEvent until an 0x23 or 0x24 ack
-                // sets it. The token is checked before and after the wait so a cancel during the
-                // wait ends the loop.
+                // The loop blocks on resetEvent until an 0x23 or 0x24 ack sets it, then resets it
+                // and sends one frame. The token, kept from the start, is checked before and after
+                // the wait so a cancel during the wait ends the loop; the event is left reset for
+                // the next task.
+                CancellationToken token = this.token;
                 Task.Factory.StartNew(() => {
                     while(true)
                      {
                         if(token.IsCancellationRequested)
                         {
-                              resetEvent.Dispose();
+                              resetEvent.Reset();
                               return;
                         }
 
@@ -508,13 +516,14 @@ namespace DTM
 
                         if (token.IsCancellationRequested)
                         {
-                            resetEvent.Dispose();
+                            resetEvent.Reset();
                             return;
                         }
+                        resetEvent.Reset();
 
                         if (!Execute())
                         {
-                            resetEvent.Dispose();
+                            resetEvent.Reset();
                             FrmIdx = 0;
                             Log("Send Fail !\r\n");
 
@@ -703,9 +712,14 @@ namespace DTM
                     int packetlen = AspenInBuffer[i + 4];
                     int payloadLen = (AspenInBuffer[i + 5] << 8) | packetlen;
                     // A partial frame sets status 1, which stops the loop after the shift below so
-                    // the tail can be completed by the next read. A payload length that runs past
-                    // the buffer is handled the same way.
-                    if ((i + payloadLen + 8) > AspenInRxIdx)//数据帧不完整，等待后续数据
+                    // the tail can be completed by the next read. A payload length longer than any
+                    // package can hold is a corrupt header, skipped like a bad sum.
+                    if (payloadLen > MeltaTec.Const.DFU_REVPKG_MAXLEN)
+                    {
+                        status = 3;
+                        i += 2;
+                    }
+                    else if ((i + payloadLen + 8) > AspenInRxIdx)//数据帧不完整，等待后续数据
                     {
                         status = 1;
                     }
