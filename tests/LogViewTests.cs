@@ -57,14 +57,17 @@ namespace Tests
         public void LogPacketsAreShownWithTheNamesOfTheDescriptionFile()
         {
             Global.usersets.seriacfg.bGLog = true;
+            // A corrupt length byte makes the rejected packet reach into the next one.
             byte[] bad = Packet(2, 0x010, 9);
-            bad[bad.Length - 1] ^= 0x55;
-            byte[] output = Packet(1, 0x001).Concat(bad).Concat(Packet(2, 0x011, 3, 0x18, 0x00, 1)).ToArray();
+            bad[4] = 5;
+            byte[] output = Packet(1, 0x001).Concat(bad).Concat(Packet(2, 0x011, 3, 0x18, 0x00, 1)).Concat(Packet(2, 0x011, 4, 0x20, 0x00, 7)).ToArray();
             try
             {
-                string text = ShowDeviceLog(output, "[BLE][CONNECTED]");
+                string text = ShowDeviceLog(output, "interval:0032");
                 Assert.Contains("[SYS][POWER_ON][raw data: C7D80401]\n", text);
                 Assert.Contains("[BLE][CONNECTED][conn_idx:3( 0x03)interval:0024( 0x18)role:slave;][raw data: C7D908110403180001]", text);
+                // Role 7 has no name: the field adds nothing.
+                Assert.Contains("[conn_idx:4( 0x04)interval:0032( 0x20)][raw data: C7D908110404200007]", text);
                 Assert.DoesNotContain("ADV_START", text);
                 Assert.DoesNotContain("0x010", text);
             }

@@ -58,6 +58,41 @@ namespace Tests
         }
 
         [Fact]
+        public void ClosingTheWindowDuringAnUpdateEndsTheTransfer()
+        {
+            string path = Path.Combine(TestEnv.Dir, "long.bin");
+            File.WriteAllBytes(path, TestEnv.Image(100000, 0x01020000, "long"));
+            Global.dtm_update.bDfuMode = true;
+            object unhandled = null;
+            System.UnhandledExceptionEventHandler seen = (s, e) => unhandled = e.ExceptionObject;
+            System.AppDomain.CurrentDomain.UnhandledException += seen;
+            object updating;
+            using (DTM_UPDATE form = new DTM_UPDATE())
+            {
+                form.Show();
+                updating = TestEnv.Field<object>(form, "updatelock");
+                TestEnv.Field<TextBox>(form, "tbFirmWarePath").Text = path;
+                TestEnv.Field<Button>(form, "btUpdate").PerformClick();
+                Assert.True(TestEnv.WaitFor(() => TestEnv.Field<ProgressBar>(form, "pbFirmwareUpdate").Value > 0, 20000));
+                form.Close();
+            }
+            Global.dtm_update.bDfuMode = false;
+            Global.ispCheck.PauseSend();
+            // The transfer thread ends (and the program goes on) once the window is gone.
+            Assert.True(TestEnv.WaitFor(() =>
+            {
+                bool free = System.Threading.Monitor.TryEnter(updating);
+                if (free)
+                {
+                    System.Threading.Monitor.Exit(updating);
+                }
+                return free;
+            }, 15000));
+            System.AppDomain.CurrentDomain.UnhandledException -= seen;
+            Assert.Null(unhandled);
+        }
+
+        [Fact]
         public void UpdateRefusesAnUnencryptedImageForAnEncryptedChip()
         {
             string path = Path.Combine(TestEnv.Dir, "plain.bin");

@@ -233,8 +233,9 @@ namespace DTM
             }
             catch (Exception ex)
             {
-                // Any failure is only logged. The shared settings may already hold the new length
-                // if the copy after it threw.
+                // A box that is not a number is refused as an empty one is. The shared settings may
+                // already hold the new length if the copy after it threw.
+                MessageBox.Show("Antenna para error，please reinput！");
                 DebugCheck.WriteErrLog("btAntennaParaOK_Click", ex);
             }
         }

@@ -334,8 +334,20 @@ namespace DTM
 				{
 					// The frame transfer runs off the UI thread; all log and progress output goes
 					// through Invoke. The image sent is the one described to the frame builders.
+					// Closing the window ends the transfer at its next output, whose Invoke then
+					// fails.
 					ShowBinInfo(BinFilePath);
-					Thread thread = new Thread(FWUpdatePro);
+					Thread thread = new Thread(() =>
+					{
+						try
+						{
+							FWUpdatePro();
+						}
+						catch (Exception e3)
+						{
+							DebugCheck.WriteErrLog("FWUpdatePro", e3);
+						}
+					});
 					thread.Start();
 				}
 			}

@@ -238,8 +238,8 @@ namespace DTM
             {
                 return strShow;
             }
-            // "hh" is the 12-hour clock, so morning and afternoon times look alike.
-            string timestr = System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss fff");
+            // "HH" is the 24-hour clock, so morning and afternoon times differ.
+            string timestr = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss fff");
             timestr = "[" + timestr + "]";
 
             if(Global.usersets.seriacfg.bRevHex)
@@ -396,6 +396,8 @@ namespace DTM
                             parastr = "[";
                             for (j = 0; j < Global.log_cfg_data.auto.listPara[add].listFiled.Count; j++)
                             {
+                                // A value that no item names adds nothing for its field.
+                                str1 = "";
                                 if (Global.log_cfg_data.auto.listPara[add].listFiled[j].len == 1)
                                 {
                                     byte parastr_value = p_pkg_info.DataArr[offset];
@@ -623,7 +625,6 @@ namespace DTM
                             {
                                 DataArr[k] = AspenInBuffer[i + k];
                                 verf_sum += AspenInBuffer[i + k];
-                                AspenInBuffer[i + k] = 0;
                             }
                         }
                         else
@@ -643,7 +644,9 @@ namespace DTM
                         // included, sum to 0 mod 256.
                         if (verf_sum == 0x00)  // verification succeed
                         {
-                          
+                            // Only a verified packet is cleared; a rejected one may hold the
+                            // start of the next.
+                            Array.Clear(AspenInBuffer, i, DataArr.Length);
 
                             des_read = 2;
                             DTM.cUartLogProtocol upro_info = new DTM.cUartLogProtocol();
@@ -721,6 +724,8 @@ namespace DTM
             {
                
                 i = 0;
+                // Each pass judges only its own bytes.
+                des_read = 0;
                 for (; i < AspenInRxIdx - 1; i++)
                 {
                     if ((AspenInBuffer[i] == 'D') && (AspenInBuffer[i + 1] == 'G'))
@@ -929,7 +934,7 @@ namespace DTM
             eventNotify.EventType = (byte)EventAggregator.EventSource.FromUart;
 
             eventNotify.DataArray = new byte[p_pkg_info.payloadlen+6+2];
-            byte arrayOffset=0;
+            int arrayOffset=0;
 
             arrayOffset=0;
 

@@ -59,8 +59,9 @@ namespace DTM
             // Nothing is drawn until the item is placed on an owner strip.
             if (Owner != null)
             {
-                // Y uses half the clip height minus 6 to roughly center the glyph vertically.
-                Point pos = new Point(e.ClipRectangle.X, e.ClipRectangle.Height / 2 - 6);
+                // Placed from the item's own size, not the area being repainted; Y uses half the
+                // height minus 6 to roughly center the glyph vertically.
+                Point pos = new Point(0, Height / 2 - 6);
                 Size textSize = TextRenderer.MeasureText(Text, Font);
                 Rectangle CheckBoxRec = new Rectangle((int)(pos.X + 13), pos.Y, (int)textSize.Width, (int)textSize.Height);
 

@@ -34,9 +34,15 @@ namespace DTM
                 //Ignore the comments item
                 settings.IgnoreComments = true;
                 reader = XmlReader.Create(_filePath, settings);
-                _xml.Load(reader);
-                // Closing the reader releases the file once the document is in memory.
-                reader.Close();
+                try
+                {
+                    _xml.Load(reader);
+                }
+                finally
+                {
+                    // Closing the reader releases the file, also when the file is not well formed.
+                    reader.Close();
+                }
             }
 
         }
@@ -488,7 +494,7 @@ namespace DTM
         /// </summary>
         public void Save()
         {
-            CreateXMLElement();
+            // Saves the document as AppendNode and RemoveNode left it.
             _xml.Save(_filePath);
         }
 
