@@ -70,11 +70,15 @@ namespace Tests
             efuse[332 + 4] = 1;
             efuse[332 + 6] = 1;
             efuse[332] = 5;
+            // The firmware key hash, then the root key hash, end the control section.
+            for (int i = 0; i < 32; i++) efuse[352 + i] = (byte)(0xB0 + i);
             EfuseInfo info = new EfuseInfo(efuse);
             Assert.Equal(1, info.EncEnable);
             Assert.Equal(1, info.SWDDisable);
             Assert.Equal(5, info.Configuration);
             Assert.Contains("ECC  Key:    00 01 02 03", info.ToString());
+            Assert.Contains("FW   Hash:   B0 B1 B2", info.ToString());
+            Assert.Contains("Root Hash:   C0 C1 C2", info.ToString());
             Assert.Contains("upgrade_disable    :01", new EfuseConfig((uint)info.Configuration).ToString());
 
             string key = Write("key.bin", Enumerable.Range(0, 172).Select(i => (byte)i).ToArray());
@@ -93,11 +97,12 @@ namespace Tests
         {
             string folder = Directory.CreateDirectory(Path.Combine(TestEnv.Dir, "nvds")).FullName;
             File.WriteAllText(Path.Combine(folder, "nvds_config.json"),
-                "{\"USER_Parameters\":[{\"id\":\"0xC002\",\"name\":\"id\",\"length\":\"4\",\"desc\":\"\",\"type\":\"unsignedint\",\"value\":\"305419896\",\"format\":\"dec\"}]," +
+                "{\"USER_Parameters\":[{\"id\":\"0xC002\",\"name\":\"id\",\"length\":\"4\",\"desc\":\"\",\"type\":\"unsignedint\",\"value\":\"305419896\",\"format\":\"dec\"}," +
+                "{\"id\":\"0xC003\",\"name\":\"key\",\"length\":\"4\",\"desc\":\"\",\"type\":\"\",\"value\":\"0x00ABCDEF\",\"format\":\"hex\"}]," +
                 "\"ROM_Parameters\":[{\"id\":\"0xC010\",\"name\":\"mac\",\"length\":\"6\",\"desc\":\"\",\"type\":\"\",\"value\":\"11:22:33:44:55:66\",\"format\":\"address\"}]}");
             NvdsDataInfo nvds = new NvdsDataInfo(folder, 0x010FF000, 1);
             Assert.True(nvds.bCheckPass, nvds.strErrInfo);
-            Assert.Equal(new byte[] { 0x78, 0x56, 0x34, 0x12, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0, 0 }, nvds.arr_exflash_data_load.Take(12).ToArray());
+            Assert.Equal(new byte[] { 0x78, 0x56, 0x34, 0x12, 0xEF, 0xCD, 0xAB, 0x00, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0, 0 }, nvds.arr_exflash_data_load.Take(16).ToArray());
             Assert.Equal(4096, nvds.arr_exflash_data_load.Length);
             // First record: checksum 0x114, address 0x010FF000, length 4, tag 0xC002.
             Assert.Equal(new byte[] { 0x14, 0x01, 0, 0, 0x00, 0xF0, 0x0F, 0x01, 4, 0, 0x02, 0xC0 }, nvds.arrNvdsData.Take(12).ToArray());

@@ -38,6 +38,31 @@ namespace Tests
         }
 
         [Fact]
+        public void AResetDutThatIsNotAnsweredTimesOutAfterOneThatWas()
+        {
+            UartPro uart = new UartPro("", "");
+            FunRetInfo info = new FunRetInfo();
+            Assert.True(uart.UartOpen(ref info), info.strErrInfo);
+            // The chip stand-in behind the library's port (its type is in both assemblies).
+            object port = TestEnv.Field<object>(uart, "CommSerialPort");
+            object chip = port.GetType().GetProperty("Chip").GetValue(port);
+            System.Reflection.FieldInfo delay = chip.GetType().GetField("ReplyDelayMs");
+            try
+            {
+                Assert.True(uart.ResetDut(1, ref info), info.strErrInfo);
+                delay.SetValue(chip, 0);
+                System.Threading.Tasks.Task<bool> again = System.Threading.Tasks.Task.Run(() => uart.ResetDut(1));
+                Assert.True(again.Wait(6000), "the reset waits forever");
+                Assert.False(again.Result);
+            }
+            finally
+            {
+                delay.SetValue(chip, 5);
+                uart.CloseSeriaPort();
+            }
+        }
+
+        [Fact]
         public void AnEmptyPortNameTakesTheFirstPortAndTheDriverWorks()
         {
             UartPro uart = new UartPro("", "");

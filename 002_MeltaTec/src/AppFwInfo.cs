@@ -133,8 +133,9 @@ namespace MeltaTec
             addrCur = save_addr_base;
 
             listAppFwFileInfo = new List<AppFwFileInfo>();
-            // A file that fails its checks is skipped and does not advance addrCur, so the next
-            // valid file takes its place.
+            // The check passes unless a file fails its own checks. A failed file is skipped and
+            // does not advance addrCur, so the next valid file takes its place.
+            bCheckPass = true;
             foreach (string strPath in list_app_fw_path)
             {
                 strFileName = System.IO.Path.GetFileName(strPath);

@@ -2305,9 +2305,8 @@ namespace MeltaTec
 
             int index = 0;
             int i = 0;
-            // Copies payLoadLen - 1 bytes. The last payload slot keeps whatever DfuFrameInfo
-            // initialised it to.
-            for (i = 0; i < payLoadLen - 1; i++)
+            // Copies every data byte into the payload.
+            for (i = 0; i < payLoadLen; i++)
             {
                 dfu.arrayData[index++] = binArray[i];
             }

@@ -43,8 +43,7 @@ namespace MeltaTec
             strGet = strGet + strSum + "\r\n";
             strSum = "                           code_copy_mode :(bit: 4    )  :" + Convert.ToString(code_copy_mode, 2).PadLeft(1, '0');
             strGet = strGet + strSum + "\r\n";
-            // For values 4, 6 and 7 no case matches, so strSum keeps the code_copy_mode line and
-            // that line is printed twice.
+            // Values 4, 6 and 7 have no clock name.
             switch (system_clk)
             {
                 case 0: strSum = "                           system_clk     :(bit: 5..7 )  :" + Convert.ToString(system_clk, 2).PadLeft(3, '0') + " 64M"; break;
@@ -52,7 +51,7 @@ namespace MeltaTec
                 case 2: strSum = "                           system_clk     :(bit: 5..7 )  :" + Convert.ToString(system_clk, 2).PadLeft(3, '0') + " 16M-XO"; break;
                 case 3: strSum = "                           system_clk     :(bit: 5..7 )  :" + Convert.ToString(system_clk, 2).PadLeft(3, '0') + " 24M"; break;
                 case 5: strSum = "                           system_clk  :   (bit: 5..7 )  :" + Convert.ToString(system_clk, 2).PadLeft(3, '0') + " 32M-CPLL"; break;
-                default: break;
+                default: strSum = "                           system_clk     :(bit: 5..7 )  :" + Convert.ToString(system_clk, 2).PadLeft(3, '0'); break;
             }
             strGet = strGet + strSum + "\r\n";
             strSum = "                           check_image    :(bit: 8    )  :" + Convert.ToString(check_image, 2).PadLeft(1, '0');

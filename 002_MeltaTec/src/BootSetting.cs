@@ -155,7 +155,11 @@ namespace MeltaTec
         /// </summary>
         public byte[] ToArr()
         {
-            xipSet = new XIPsetting();
+            // Keeps the start address that SetXipSetInfo set, if any.
+            if (xipSet == null)
+            {
+                xipSet = new XIPsetting();
+            }
             byte[] arrRet = xipSet.setByteArray(512 * 1024, false);
             GpioSetting gpioSet = new GpioSetting();
             //配置reset，默认玩定义拉高；

@@ -98,8 +98,8 @@ namespace MeltaTec
         }
 
         /// <summary>
-        /// Picks the DUT image from a folder by looking for "DUT" in the first two .bin names; it
-        /// needs at least two .bin files or the indexing throws.
+        /// Picks the DUT image from a folder by looking for "DUT" in the first two .bin names.
+        /// Without a valid DUT image the block stays all zero and DutLoadFlag false.
         /// </summary>
         public DutFwInfo(string str_folder, uint save_addr_base)
         {
@@ -109,8 +109,8 @@ namespace MeltaTec
                 return;
 
             string[] filenames = Directory.GetFiles(str_folder, "*.bin");
-            string name1 = Path.GetFileName(filenames[0]);
-            string name2 = Path.GetFileName(filenames[1]);
+            string name1 = filenames.Length > 0 ? Path.GetFileName(filenames[0]) : "";
+            string name2 = filenames.Length > 1 ? Path.GetFileName(filenames[1]) : "";
             string path_dut = "";
             if (name1.Contains("DUT")) path_dut = filenames[0];
             // If both names contain "DUT", the second one wins; if neither does, path_dut stays
@@ -122,7 +122,7 @@ namespace MeltaTec
             curLoadAddr = save_addr_base;
 
             dutFwInfo = new FirmWareInfo(path_dut);
-            if (dutFwInfo == null)
+            if (dutFwInfo.firmware_type == 0xFF)
             { return; }
 
             //DUT固件校验和

@@ -164,8 +164,6 @@ namespace MeltaTec
             headInfo += info;
             info = "ECC  Key:    " + StringPro.GetArrayLog(key_section.ecc_key);
             headInfo += info;
-            // Only the root hash is filled by EfuseCtrlSection. fw_public_key_hash stays at its
-            // zeroed 16 bytes.
             info = "Root Hash:   " + StringPro.GetArrayLog(ctrl_section.root_public_key_has);
             headInfo += info;
             info = "FW   Hash:   " + StringPro.GetArrayLog(ctrl_section.fw_public_key_hash);
@@ -240,8 +238,10 @@ namespace MeltaTec
         public byte[] configuration;
 
         /// <summary>
-        /// Reads configuration from bytes 0-3 and the root hash from bytes 4-19, with no length
-        /// check. An input shorter than 20 bytes throws. The other arrays stay zero.
+        /// The fields lie in reverse of their order here: configuration 0-3, SWD disable 4-5,
+        /// encryption enable 6-7, CRC 8-11, chip id 12-17, product id 18-19, firmware public key
+        /// hash 20-35 and root public key hash 36-51. Reads configuration and both hashes, with
+        /// no length check, so an input shorter than 52 bytes throws. The other arrays stay zero.
         /// </summary>
         public EfuseCtrlSection(byte[] arrCtrlSection)
         {
@@ -262,6 +262,12 @@ namespace MeltaTec
             for (i = 0; i < configuration.Length; i++)
             {
                 configuration[i] = arrCtrlSection[index++];
+            }
+
+            index = 20;
+            for (i = 0; i < fw_public_key_hash.Length; i++)
+            {
+                fw_public_key_hash[i] = arrCtrlSection[index++];
             }
 
             for (i = 0; i < root_public_key_has.Length; i++)

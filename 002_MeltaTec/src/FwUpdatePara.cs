@@ -24,6 +24,13 @@ namespace MeltaTec
         public string strFwPath { get; set; }
 
         /// <summary>
+        /// For the XML serializer, which fills the attributes after construction.
+        /// </summary>
+        public FwUpdatePara() : this("", false, "")
+        {
+        }
+
+        /// <summary>
         /// Fixes the line format at 921600 baud, 8 data bits, no parity and 1 stop bit. Only the
         /// port, auto-RTS and path come from the caller.
         /// </summary>

@@ -53,11 +53,7 @@ namespace MeltaTec
                 last_addr = (UInt32)(off_addr + len);
             }
 
-            if ((off_addr + data.Length) >= off_addr)
-            {
-                off_addr += (UInt32)(data.Length);
-            }
-
+            // The bytes land at off_addr, where the range above says they are.
             for( Int32 i = 0; i < len; i++ )
             {
                 arrData[off_addr + i] = data[idx + i];
@@ -196,6 +192,12 @@ namespace MeltaTec
                     }
                 }
 
+                // An image too short to hold the marker is not one.
+                if (arrRet.Length < 516)
+                {
+                    return null;
+                }
+
                 //原始资料
                 Int32 magic = arrRet[512] |
                     (arrRet[513] << 8)|
@@ -289,9 +291,10 @@ namespace MeltaTec
                 return false;
             }
 
+            FileStream objFileStream = null;
             try
             {
-                FileStream objFileStream = new FileStream(strHexPath, FileMode.Open);
+                objFileStream = new FileStream(strHexPath, FileMode.Open, FileAccess.Read);
                 StreamReader objStreamReader = new StreamReader(objFileStream);
 
                 String tmpLine = "";
@@ -386,6 +389,11 @@ namespace MeltaTec
             }
             catch ( Exception  ex )
             {
+                // The file is released on a parse error too.
+                if (objFileStream != null)
+                {
+                    objFileStream.Close();
+                }
                 return false;
             }
         }
@@ -426,7 +434,7 @@ namespace MeltaTec
                 try
                 {
                     //打开文件
-                    objFileStream = new FileStream(strInputFile, FileMode.Open);
+                    objFileStream = new FileStream(strInputFile, FileMode.Open, FileAccess.Read);
                 }
                 catch
                 {
@@ -506,17 +514,20 @@ namespace MeltaTec
                             break;
 
                         // Segment and start address records (types 2, 3, 5) are not supported, and
-                        // the conversion is rejected.
+                        // the conversion is rejected, releasing the file.
                         case "2":
 
+                            objStreamReader.Close();
                             return false;
 
                         case "3":
 
+                            objStreamReader.Close();
                             return false;
 
                         case "5":
 
+                            objStreamReader.Close();
                             return false;
 
                         default:

@@ -158,15 +158,16 @@ namespace MeltaTec
                 switch (this.list_nvds_item_info[i].strFormat)
                 {
                     case "dec":
-                        // Shifting a 32-bit value by 32 or more wraps the shift count, so a TagLen
-                        // above 4 repeats the low bytes instead of filling with zeros.
+                        // The value is widened to 64 bits before the shift, so a TagLen of 5 to 8
+                        // fills the upper bytes with zeros (or the sign) rather than repeating the
+                        // low bytes.
                         if (this.list_nvds_item_info[i].strType == "unsignedint")
                         {
                             d = Convert.ToUInt32(this.list_nvds_item_info[i].strValue);
                             index = 0;
                             for (; index < this.list_nvds_item_info[i].TagLen; ++index)
                             {
-                                this.list_nvds_item_info[i].arr_value[index] = (byte)(d >> (8 * index));
+                                this.list_nvds_item_info[i].arr_value[index] = (byte)((UInt64)d >> (8 * index));
                             }
                         }
                         else if (this.list_nvds_item_info[i].strType == "integer")
@@ -175,39 +176,38 @@ namespace MeltaTec
                             index = 0;
                             for (; index < this.list_nvds_item_info[i].TagLen; ++index)
                             {
-                                this.list_nvds_item_info[i].arr_value[index] = (byte)(d1 >> (8 * index));
+                                this.list_nvds_item_info[i].arr_value[index] = (byte)((Int64)d1 >> (8 * index));
                             }
                         }
                         break;
                     case "hex":
-                        // This takes at most 16 bits, so a TagLen of 3 or 4 sees the wrapped shift
-                        // described above.
-                        d = Convert.ToUInt16(this.list_nvds_item_info[i].strValue, 16);
+                        // Up to 32 bits, widened before the shift as above.
+                        d = Convert.ToUInt32(this.list_nvds_item_info[i].strValue, 16);
                         index = 0;
                         for (; index < this.list_nvds_item_info[i].TagLen; ++index)
                         {
-                            this.list_nvds_item_info[i].arr_value[index] = (byte)(d >> (8 * index));
+                            this.list_nvds_item_info[i].arr_value[index] = (byte)((UInt64)d >> (8 * index));
                         }
                         break;
                     case "ascii":
-                        // This reads TagLen bytes from the string, so a string shorter than TagLen
-                        // throws IndexOutOfRange.
+                        // Reads up to TagLen bytes from the string; a shorter string leaves zero
+                        // bytes at the end.
                         Byte[] ascii_gram = Encoding.ASCII.GetBytes(this.list_nvds_item_info[i].strValue);
                         index = 0;
-                        for (; index < this.list_nvds_item_info[i].TagLen; ++index)
+                        for (; index < this.list_nvds_item_info[i].TagLen && index < ascii_gram.Length; ++index)
                         {
                             this.list_nvds_item_info[i].arr_value[index] = ascii_gram[index];
                         }
                         break;
                     // Spaces are removed and each hex pair gives one byte, for example "0A 1B"
-                    // gives 0x0A 0x1B. It throws if there are more pairs than TagLen; fewer pairs
-                    // leave zero bytes at the end.
+                    // gives 0x0A 0x1B. Pairs past TagLen are left out; fewer pairs leave zero
+                    // bytes at the end.
                     case "stream":
                         string str_gram = this.list_nvds_item_info[i].strValue.Replace(" ", "");
                         Byte[] gram = new Byte[str_gram.Length / 2];
                         strFramDataCheckSumTest = "";
                         index = 0;
-                        for (; index < gram.Length; ++index)
+                        for (; index < gram.Length && index < this.list_nvds_item_info[i].TagLen; ++index)
                         {
                             strFramDataCheckSumTest = str_gram.Substring(index * 2, 2);
                             d3 = Convert.ToByte(strFramDataCheckSumTest, 16);

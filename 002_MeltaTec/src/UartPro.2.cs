@@ -270,12 +270,13 @@ namespace MeltaTec
             resetEvent.Set();
         }
         /// <summary>
-        /// Cancels the token and aborts the starter thread. The loop exits on its next cancellation
-        /// check.
+        /// Opens the gate, so a paused loop wakes, then cancels the token and aborts the starter
+        /// thread. The loop exits on its next cancellation check.
         /// </summary>
         public void CancelSend()
         {
             stw.Stop();
+            resetEvent.Set();
             tokenSource.Cancel();
             loop_send_thread.Abort();
         }
@@ -4312,6 +4313,9 @@ namespace MeltaTec
 
         public void ResetDutInit()
         {
+            // The previous call's timer and event are released before new ones are made.
+            timGuResetDut?.Dispose();
+            resetEventGuResetDut?.Dispose();
             AckCnt = 0;
             resetEventGuResetDut = new ManualResetEvent(false);
             dutResetRes = (uint)SysCons.BLE_DFU_GU_RESET_DUT_ACK_NO;
@@ -4337,6 +4341,8 @@ namespace MeltaTec
             }
             SendData(buffer, 0, buffer.Length);
 
+            // A count left by an earlier ack would keep the timer from reporting a timeout.
+            AckCnt = 0;
             dutResetRes = (uint)SysCons.BLE_DFU_GU_RESET_DUT_ACK_NO;
             timGuResetDut.Start();
             resetEventGuResetDut.WaitOne();

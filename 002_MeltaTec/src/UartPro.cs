@@ -348,7 +348,7 @@ namespace MeltaTec
                         // bytes are written one by one with wrap-around.
                         if (RxIdx + num <= MAX_REV_LENGTH)
                         {
-                            buff.CopyTo(RevBuffer, RxIdx);
+                            Array.Copy(buff, 0, RevBuffer, RxIdx, num);
                         }
                         else
                         {
@@ -357,10 +357,10 @@ namespace MeltaTec
                                 RevBuffer[(RxIdx + i) % RevBuffer.Length] = buff[i];
                             }
                         }
-                        RxIdx += num;
-                        // Keeps RxIdx in 0..MAX_REV_LENGTH-1. Example: 30700 + 200 = 30900 becomes
+                        // Keeps RxIdx in 0..MAX_REV_LENGTH-1, in one store, so the reading thread
+                        // never sees it past the ring's end. Example: 30700 + 200 = 30900 becomes
                         // 180.
-                        RxIdx %= MAX_REV_LENGTH;
+                        RxIdx = (RxIdx + num) % MAX_REV_LENGTH;
                     }
                     else
                     {
