@@ -516,15 +516,7 @@ namespace MeltaTec
                         // Segment and start address records (types 2, 3, 5) are not supported, and
                         // the conversion is rejected, releasing the file.
                         case "2":
-
-                            objStreamReader.Close();
-                            return false;
-
                         case "3":
-
-                            objStreamReader.Close();
-                            return false;
-
                         case "5":
 
                             objStreamReader.Close();

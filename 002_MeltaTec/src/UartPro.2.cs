@@ -4330,6 +4330,9 @@ namespace MeltaTec
         {
             arrSync = new EventAggregator.DfuEventNotifier();
             resetEventGuResetDut.Reset();
+            // Cleared before sending, as ResetDutInit does for the other form: a count left by an
+            // earlier ack would keep the timer from reporting a timeout.
+            AckCnt = 0;
             if (!CheckPortIsOpen())
             {
                 return false;
@@ -4341,8 +4344,6 @@ namespace MeltaTec
             }
             SendData(buffer, 0, buffer.Length);
 
-            // A count left by an earlier ack would keep the timer from reporting a timeout.
-            AckCnt = 0;
             dutResetRes = (uint)SysCons.BLE_DFU_GU_RESET_DUT_ACK_NO;
             timGuResetDut.Start();
             resetEventGuResetDut.WaitOne();
