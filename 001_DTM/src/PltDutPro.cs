@@ -261,8 +261,10 @@ namespace DTM
                     MessageBox.Show("Error！Please open the serial port！");
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                // A failed write is shown as a closed port is, not taken for sent.
+                MessageBox.Show("Error！" + ex.Message);
             }
         }
         public bool CheckPortIsOpen()

@@ -312,16 +312,9 @@ namespace MeltaTec
                         break;
                     }
 
-                    // The end-of-file record flushes the open segment. Without this the last
-                    // segment would be lost.
+                    // The end-of-file record ends the records; the open segment is added below.
                     if (tmpLine.Substring(1, 8) == "00000001")
                     {
-                        if (hu != null)
-                        {
-                            list_data.Add(hu);
-                            listDataUnit.Add(hu);
-                        }
-
                         break;
                     }
 
@@ -382,6 +375,13 @@ namespace MeltaTec
 
                             break;
                     }
+                }
+
+                // The open segment is added however the records end, so its data is not lost.
+                if (hu != null)
+                {
+                    list_data.Add(hu);
+                    listDataUnit.Add(hu);
                 }
 
                 objFileStream.Close();

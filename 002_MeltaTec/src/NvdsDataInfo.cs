@@ -87,10 +87,12 @@ namespace MeltaTec
             }
             NvdsItemInfo nvds_item;
 
-            // The reader is closed only on the normal path; an exception while parsing leaves it
-            // open.
-            StreamReader file = File.OpenText(this.nvds_file_path);
-            JObject json_record = (JObject)JToken.ReadFrom(new JsonTextReader(file));
+            // The reader is closed once the JSON is read, also when it is not well formed.
+            JObject json_record;
+            using (StreamReader file = File.OpenText(this.nvds_file_path))
+            {
+                json_record = (JObject)JToken.ReadFrom(new JsonTextReader(file));
+            }
             JToken user_params = json_record["USER_Parameters"];
             JToken rom_params = json_record["ROM_Parameters"];
             foreach (JToken item in user_params)
@@ -127,7 +129,6 @@ namespace MeltaTec
                     this.list_nvds_item_info.Add(nvds_item);
                 }
             }
-            file.Close();
 
             // Five 12-byte records fill bytes 0 to 59 of the 68-byte table, so a sixth item would
             // not fit.
