@@ -24,7 +24,7 @@ namespace DTM
 
 		public byte chip_type;
 
-		public byte chip_encrypted = 2;
+		public byte chip_encrypted = Const.BIN_UNENCRYPTED;
 
 		private string strMessage = "test";
 
@@ -73,7 +73,7 @@ namespace DTM
 			InitializeComponent();
 			// Paired with Unsubscribe in FormClosing.
 			Global.eventAggregator.Subscribe(this);
-			base.Text = Global.dtm_update.strDis;
+			Text = Global.dtm_update.strDis;
 		}
 
 		private void DfuForm_Load(object sender, EventArgs e)
@@ -104,8 +104,7 @@ namespace DTM
 			// in.
 			if (sysConfigInfo[0] == 1)
 			{
-				int num = sysConfigInfo[1] & 0xF;
-				if (num == 0 && sysConfigInfo.Length > 8)
+				if ((sysConfigInfo[1] & 0xF) == 0 && sysConfigInfo.Length > 8)
 				{
 					ShowSysConfigInfo(Global.dfu.sysConfig);
 				}
@@ -115,50 +114,35 @@ namespace DTM
 		public void ShowSysConfigInfo(cSysConfig ConfigInfo)
 		{
 			string info = "****************************** System Config ****************************** \r\n";
-			string info2 = "";
-			info2 = "Config start addr:     " + ConfigInfo.addr.ToString("X2").PadLeft(8, '0') + "\r\n";
-			info += info2;
-			info2 = "Config len(D):         " + ConfigInfo.len + "\r\n";
-			info += info2;
+			info += "Config start addr:     " + ConfigInfo.addr.ToString("X2").PadLeft(8, '0') + "\r\n";
+			info += "Config len(D):         " + ConfigInfo.len + "\r\n";
 			FwUpdateInfo(info);
-			int num = 0;
-			foreach (cImageInfo listImageInfo in ConfigInfo.ListImageInfo)
+			int imageIdx = 0;
+			foreach (cImageInfo imageInfo in ConfigInfo.ListImageInfo)
 			{
 				// Entries without the pattern are logged as invalid but still advance the index,
 				// so numbers match list positions.
-				if (listImageInfo.u16Pattern == 18244)
+				if (imageInfo.u16Pattern == Const.GOODIX_PATTERN)
 				{
-					info = "ImageInfo:  " + num;
-					info2 = "          Start Addr:" + listImageInfo.u32ImageInfoAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
-					info += info2;
-					info2 = "Pattern:               " + listImageInfo.u16Pattern.ToString("X2") + "\r\n";
-					info += info2;
-					info2 = "Version:               " + listImageInfo.u16Version.ToString("X2") + "\r\n";
-					info += info2;
-					info2 = "App Size(D):           " + listImageInfo.bootInfo.u32AppSize + "\r\n";
-					info += info2;
-					info2 = "Check Sum:             " + listImageInfo.bootInfo.u32CheckSum.ToString("X2").PadLeft(8, '0') + "\r\n";
-					info += info2;
-					info2 = "Load Addr:             " + listImageInfo.bootInfo.u32LoadAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
-					info += info2;
-					info2 = "Run Addr:              " + listImageInfo.bootInfo.u32RunAddr.ToString("X").PadLeft(8, '0') + "\r\n";
-					info += info2;
-					info2 = "SPI Access Mode:       " + listImageInfo.bootInfo.u32SpiAccessMode.ToString("X2") + "\r\n";
-					info += info2;
-					info2 = "Boot Config:           " + listImageInfo.bootInfo.u32BootConfig.ToString("X2") + "\r\n";
-					info += info2;
+					info = "ImageInfo:  " + imageIdx;
+					info += "          Start Addr:" + imageInfo.u32ImageInfoAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
+					info += "Pattern:               " + imageInfo.u16Pattern.ToString("X2") + "\r\n";
+					info += "Version:               " + imageInfo.u16Version.ToString("X2") + "\r\n";
+					info += "App Size(D):           " + imageInfo.bootInfo.u32AppSize + "\r\n";
+					info += "Check Sum:             " + imageInfo.bootInfo.u32CheckSum.ToString("X2").PadLeft(8, '0') + "\r\n";
+					info += "Load Addr:             " + imageInfo.bootInfo.u32LoadAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
+					info += "Run Addr:              " + imageInfo.bootInfo.u32RunAddr.ToString("X").PadLeft(8, '0') + "\r\n";
+					info += "SPI Access Mode:       " + imageInfo.bootInfo.u32SpiAccessMode.ToString("X2") + "\r\n";
+					info += "Boot Config:           " + imageInfo.bootInfo.u32BootConfig.ToString("X2") + "\r\n";
 					// Comment bytes are decoded as GB2312.
-					info2 = Encoding.GetEncoding("gb2312").GetString(listImageInfo.arrComments);
-					info2 = "Comments:              " + info2 + "\r\n";
-					info += info2;
-					info2 = "\r\n";
-					info += info2;
+					info += "Comments:              " + Encoding.GetEncoding("gb2312").GetString(imageInfo.arrComments) + "\r\n";
+					info += "\r\n";
 				}
 				else
 				{
-					info = "ImageInfo: " + num + "        Invalid !";
+					info = "ImageInfo: " + imageIdx + "        Invalid !";
 				}
-				num++;
+				imageIdx++;
 				FwUpdateInfo(info);
 				FwUpdateInfo("\r\n");
 				FwUpdateInfo("\r\n");
@@ -230,14 +214,14 @@ namespace DTM
 		private void btBrowse_Click(object sender, EventArgs e)
 		{
 			OpenFileDialog openFileDialog = new OpenFileDialog();
-			string text = "";
+			string filePath = "";
 			openFileDialog.Multiselect = false;
 			openFileDialog.Title = "请选择文件";
 			openFileDialog.Filter = "所有文件(*.*)|*.*";
 			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{
-				text = openFileDialog.FileName;
-				if ("" == text)
+				filePath = openFileDialog.FileName;
+				if ("" == filePath)
 				{
 					MessageBox.Show("Please select a correct file!");
 					return;
@@ -247,7 +231,7 @@ namespace DTM
 			{
 				return;
 			}
-			if (!File.Exists(text))
+			if (!File.Exists(filePath))
 			{
 				MessageBox.Show("Please select a correct file!");
 				return;
@@ -255,10 +239,10 @@ namespace DTM
 			FwClearInfo();
 			// The chosen path is saved to user settings and reloaded into the box on the next
 			// Load.
-			Global.usersets.dtm_para.strFirmWarePath = text;
+			Global.usersets.dtm_para.strFirmWarePath = filePath;
 			UserSetPro.SaveSettings(Global.usersets);
-			ShowBinInfo(text);
-			tbFirmWarePath.Text = text;
+			ShowBinInfo(filePath);
+			tbFirmWarePath.Text = filePath;
 		}
 
 		private bool IspCheck()
@@ -288,8 +272,8 @@ namespace DTM
 		{
 			try
 			{
-				Global.usersets.dfucfg.protocol = 1;
-				Global.usersets.dfucfg.program_end_para = 1;
+				Global.usersets.dfucfg.protocol = Const.DFU_PROTOCOL_NEW;
+				Global.usersets.dfucfg.program_end_para = Const.PROGRAM_END_RUN;
 				if (!Global.dtm_update.CheckPortIsOpen())
 				{
 					Global.dtm_update.OpenSeriaPort();
@@ -343,17 +327,17 @@ namespace DTM
 						{
 							FWUpdatePro();
 						}
-						catch (Exception e3)
+						catch (Exception ex)
 						{
-							DebugCheck.WriteErrLog("FWUpdatePro", e3);
+							DebugCheck.WriteErrLog("FWUpdatePro", ex);
 						}
 					});
 					thread.Start();
 				}
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
-				DebugCheck.WriteErrLog("btFW_Update_Click", e2);
+				DebugCheck.WriteErrLog("btFW_Update_Click", ex);
 			}
 		}
 
@@ -368,19 +352,17 @@ namespace DTM
 			FileStream fileStream = new FileStream(filePath, FileMode.Open);
 			BinaryReader binaryReader = new BinaryReader(fileStream);
 			long length = fileStream.Length;
-			byte[] array = new byte[length];
-			array = binaryReader.ReadBytes((int)length);
+			byte[] binArray = binaryReader.ReadBytes((int)length);
 			fileStream.Close();
-			byte b = BinEncryptedCheck(array);
-			switch (b)
+			switch (BinEncryptedCheck(binArray))
 			{
-			case 1:
+			case Const.BIN_ENCRYPTED:
 				FwUpdateInfo("firmware encrypted \r\n");
-				binInfo = GetBinInfo(array, bEncrypted: true);
+				binInfo = GetBinInfo(binArray, bEncrypted: true);
 				break;
-			case 2:
+			case Const.BIN_UNENCRYPTED:
 				FwUpdateInfo("firmware unencrypted \r\n");
-				binInfo = GetBinInfo(array, bEncrypted: false);
+				binInfo = GetBinInfo(binArray, bEncrypted: false);
 				break;
 			default:
 				FwUpdateInfo("unkown firmware , pattern error! \r\n");
@@ -393,36 +375,25 @@ namespace DTM
 
 		public void ShowBinInfo(cBinInfo binInfo)
 		{
-			string text = "";
-			string text2 = "";
+			string info = "";
 			// Fields are printed only when the signature matches the expected pattern.
-			if (binInfo.u16Signature == 18244)
+			if (binInfo.u16Signature == Const.GOODIX_PATTERN)
 			{
-				text2 = "  Signature:          " + binInfo.u16Signature.ToString("X2") + "\r\n";
-				text += text2;
-				text2 = "  Image Version:      " + binInfo.u16ImageVersion.ToString("X2").PadLeft(4, '0') + "\r\n";
-				text += text2;
-				text2 = "  Image Size(D):      " + binInfo.u32ImageSize + "\r\n";
-				text += text2;
-				text2 = "  Image Check Sum:    " + binInfo.u32ImageCheckSum.ToString("X2").PadLeft(8, '0') + "\r\n";
-				text += text2;
-				text2 = "  Start Save Address: " + binInfo.u32SaveAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
-				text += text2;
-				text2 = "  Start Run Address:  " + binInfo.u32RunAddr.ToString("X").PadLeft(8, '0') + "\r\n";
-				text += text2;
-				text2 = "  Xip cmd:            " + binInfo.u32XipRun.ToString("X2").PadLeft(8, '0') + "\r\n";
-				text += text2;
-				text2 = "  Misc Info:          " + binInfo.u32MiscInfo.ToString("X2").PadLeft(8, '0') + "\r\n";
-				text += text2;
-				text2 = Encoding.GetEncoding("gb2312").GetString(binInfo.arrayComents);
-				text2 = "  coments:            " + text2;
-				text += text2;
+				info += "  Signature:          " + binInfo.u16Signature.ToString("X2") + "\r\n";
+				info += "  Image Version:      " + binInfo.u16ImageVersion.ToString("X2").PadLeft(4, '0') + "\r\n";
+				info += "  Image Size(D):      " + binInfo.u32ImageSize + "\r\n";
+				info += "  Image Check Sum:    " + binInfo.u32ImageCheckSum.ToString("X2").PadLeft(8, '0') + "\r\n";
+				info += "  Start Save Address: " + binInfo.u32SaveAddr.ToString("X2").PadLeft(8, '0') + "\r\n";
+				info += "  Start Run Address:  " + binInfo.u32RunAddr.ToString("X").PadLeft(8, '0') + "\r\n";
+				info += "  Xip cmd:            " + binInfo.u32XipRun.ToString("X2").PadLeft(8, '0') + "\r\n";
+				info += "  Misc Info:          " + binInfo.u32MiscInfo.ToString("X2").PadLeft(8, '0') + "\r\n";
+				info += "  coments:            " + Encoding.GetEncoding("gb2312").GetString(binInfo.arrayComents);
 			}
 			else
 			{
-				text = "  BinInfo err,Pattern err! \r\n";
+				info = "  BinInfo err,Pattern err! \r\n";
 			}
-			FwUpdateInfo(text);
+			FwUpdateInfo(info);
 			FwUpdateInfo("\r\n");
 			FwUpdateInfo("\r\n");
 			FwUpdateInfo("\r\n");
@@ -430,118 +401,110 @@ namespace DTM
 
 		public cImageInfo GetBinInfo(byte[] binArray, bool bEncrypted)
 		{
-			cImageInfo cImageInfo = new cImageInfo();
-			byte[] array = new byte[48];
-			int num = 0;
+			cImageInfo imageInfo = new cImageInfo();
+			byte[] infoArray = new byte[Const.BLE_IMG_INFO_LEN];
+			int idx = 0;
 			if (bEncrypted)
 			{
-				for (int i = 0; i < 48; i++)
+				for (int i = 0; i < Const.BLE_IMG_INFO_LEN; i++)
 				{
-					array[num++] = binArray[binArray.Length - 48 - 856 + i];
+					infoArray[idx++] = binArray[binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN + i];
 				}
 			}
 			else
 			{
-				for (int j = 0; j < 48; j++)
+				for (int j = 0; j < Const.BLE_IMG_INFO_LEN; j++)
 				{
-					array[num++] = binArray[binArray.Length - 48 + j];
+					infoArray[idx++] = binArray[binArray.Length - Const.BLE_IMG_INFO_LEN + j];
 				}
 			}
-			cImageInfo.u16Pattern = (ushort)(array[0] | (array[1] << 8));
-			cImageInfo.u16Version = (ushort)(array[2] | (array[3] << 8));
-			cImageInfo.bootInfo.u32AppSize = (uint)(array[4] | (array[5] << 8) | (array[6] << 16) | (array[7] << 24));
-			cImageInfo.bootInfo.u32CheckSum = (uint)(array[8] | (array[9] << 8) | (array[10] << 16) | (array[11] << 24));
-			cImageInfo.bootInfo.u32LoadAddr = (uint)(array[12] | (array[13] << 8) | (array[14] << 16) | (array[15] << 24));
-			cImageInfo.bootInfo.u32RunAddr = (uint)(array[16] | (array[17] << 8) | (array[18] << 16) | (array[19] << 24));
-			cImageInfo.bootInfo.u32SpiAccessMode = (uint)(array[20] | (array[21] << 8) | (array[22] << 16) | (array[23] << 24));
-			cImageInfo.bootInfo.u32BootConfig = (uint)(array[24] | (array[25] << 8) | (array[26] << 16) | (array[27] << 24));
-			num = 0;
-			while (num < 12)
+			imageInfo.u16Pattern = (ushort)(infoArray[0] | (infoArray[1] << 8));
+			imageInfo.u16Version = (ushort)(infoArray[2] | (infoArray[3] << 8));
+			imageInfo.bootInfo.u32AppSize = (uint)(infoArray[4] | (infoArray[5] << 8) | (infoArray[6] << 16) | (infoArray[7] << 24));
+			imageInfo.bootInfo.u32CheckSum = (uint)(infoArray[8] | (infoArray[9] << 8) | (infoArray[10] << 16) | (infoArray[11] << 24));
+			imageInfo.bootInfo.u32LoadAddr = (uint)(infoArray[12] | (infoArray[13] << 8) | (infoArray[14] << 16) | (infoArray[15] << 24));
+			imageInfo.bootInfo.u32RunAddr = (uint)(infoArray[16] | (infoArray[17] << 8) | (infoArray[18] << 16) | (infoArray[19] << 24));
+			imageInfo.bootInfo.u32SpiAccessMode = (uint)(infoArray[20] | (infoArray[21] << 8) | (infoArray[22] << 16) | (infoArray[23] << 24));
+			imageInfo.bootInfo.u32BootConfig = (uint)(infoArray[24] | (infoArray[25] << 8) | (infoArray[26] << 16) | (infoArray[27] << 24));
+			idx = 0;
+			while (idx < 12)
 			{
-				cImageInfo.arrComments[num] = array[28 + num];
-				num++;
+				imageInfo.arrComments[idx] = infoArray[28 + idx];
+				idx++;
 			}
-			return cImageInfo;
+			return imageInfo;
 		}
 
 		public byte BinEncryptedCheck(byte[] binArray)
 		{
-			string text = "";
-			int num = binArray.Length - 48;
-			if ((num = binArray.Length - 48) > 0)
+			int infoPos = binArray.Length - Const.BLE_IMG_INFO_LEN;
+			if (infoPos > 0)
 			{
-				if ((ushort)(binArray[num] | (binArray[num + 1] << 8)) == 18244)
+				if ((binArray[infoPos] | (binArray[infoPos + 1] << 8)) == Const.GOODIX_PATTERN)
 				{
-					return 2;
+					return Const.BIN_UNENCRYPTED;
 				}
-				if (binArray.Length - 48 - 856 > 0)
+				if (binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN > 0)
 				{
-					num = binArray.Length - 48 - 856;
-					if ((ushort)(binArray[num] | (binArray[num + 1] << 8)) == 18244)
+					infoPos = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
+					if ((binArray[infoPos] | (binArray[infoPos + 1] << 8)) == Const.GOODIX_PATTERN)
 					{
-						return 1;
+						return Const.BIN_ENCRYPTED;
 					}
 					FwUpdateInfo("unkown firmware,pattern err: \r\n");
-					text = StringPro.GetArrayLog(binArray);
-					FwUpdateInfo(text);
-					return byte.MaxValue;
+					FwUpdateInfo(StringPro.GetArrayLog(binArray));
+					return Const.BIN_UNKOWN;
 				}
 				FwUpdateInfo("unkown firmware,pattern err: \r\n");
-				text = StringPro.GetArrayLog(binArray);
-				FwUpdateInfo(text);
-				return byte.MaxValue;
+				FwUpdateInfo(StringPro.GetArrayLog(binArray));
+				return Const.BIN_UNKOWN;
 			}
 			FwUpdateInfo("unkown firmware,pattern err: \r\n");
-			text = StringPro.GetArrayLog(binArray);
-			FwUpdateInfo(text);
-			return byte.MaxValue;
+			FwUpdateInfo(StringPro.GetArrayLog(binArray));
+			return Const.BIN_UNKOWN;
 		}
 
 		private void GetFrameInfo(long totalLen, ref uint frameNum, ref int firstLen, ref int lastLen)
 		{
-			int num = 1024;
-			if (totalLen % num == 0L)
+			if (totalLen % Const.BLE_DFU_FRMLEN == 0)
 			{
-				frameNum = (uint)(totalLen / num);
-				firstLen = num;
-				lastLen = num;
+				frameNum = (uint)(totalLen / Const.BLE_DFU_FRMLEN);
+				firstLen = Const.BLE_DFU_FRMLEN;
+				lastLen = Const.BLE_DFU_FRMLEN;
 				return;
 			}
-			frameNum = (uint)(totalLen / num) + 1u;
-			firstLen = num;
-			lastLen = (int)(totalLen % num);
+			frameNum = (uint)(totalLen / Const.BLE_DFU_FRMLEN) + 1;
+			firstLen = Const.BLE_DFU_FRMLEN;
+			lastLen = (int)(totalLen % Const.BLE_DFU_FRMLEN);
 		}
 
 		public void FWUpdatePro()
 		{
 			lock (updatelock)
 			{
-				byte[] array = null;
-				long num = 0L;
-				byte[] array2 = null;
-				array = FilePro.BinFileRead(BinFilePath);
-				num = array.Length;
+				byte[] binArray = FilePro.BinFileRead(BinFilePath);
+				long totalLen = binArray.Length;
+				byte[] frame = null;
 				int firstLen = 0;
 				int lastLen = 0;
-				uint frameNum = 0u;
-				GetFrameInfo(num, ref frameNum, ref firstLen, ref lastLen);
+				uint frameNum = 0;
+				GetFrameInfo(totalLen, ref frameNum, ref firstLen, ref lastLen);
 				// Images of 1024 bytes or less give 0 or 1 frame and are rejected here.
-				if (frameNum < 2u)
+				if (frameNum < 2)
 				{
-					FwUpdateInfo("firmware size err !  bin size: " + num + "\r\n");
+					FwUpdateInfo("firmware size err !  bin size: " + totalLen + "\r\n");
 					return;
 				}
-				int num2 = 300;
-				FwUpdateInfo("ProgramStart...bin size : " + num + "\r\n");
-				Thread.Sleep(num2);
-				byte b = BinEncryptedCheck(array);
-				switch (b)
+				FwUpdateInfo("ProgramStart...bin size : " + totalLen + "\r\n");
+				Thread.Sleep(300);
+				byte binType = BinEncryptedCheck(binArray);
+				switch (binType)
 				{
-				case 1:
-					array2 = Global.dfu.ProgramStartFrameBuild(array, bEncrpted: true);
+				case Const.BIN_ENCRYPTED:
+					frame = Global.dfu.ProgramStartFrameBuild(binArray, bEncrpted: true);
 					break;
-				case 2:
-					array2 = Global.dfu.ProgramStartFrameBuild(array, bEncrpted: false);
+				case Const.BIN_UNENCRYPTED:
+					frame = Global.dfu.ProgramStartFrameBuild(binArray, bEncrpted: false);
 					break;
 				default:
 					FwUpdateInfo("firmware update failed, pattern error ! \r\n");
@@ -549,15 +512,15 @@ namespace DTM
 				}
 				// chip_encrypted uses the same codes as BinEncryptedCheck (1 encrypted, 2 not), so
 				// the file and chip must agree before anything is written.
-				if (chip_encrypted != b)
+				if (chip_encrypted != binType)
 				{
-					FwUpdateInfo(string.Format("Firmware enc station {0} can not match chip enc station{1} ! \r\n", b.ToString("X2"), chip_encrypted.ToString("X2")));
+					FwUpdateInfo(string.Format("Firmware enc station {0} can not match chip enc station{1} ! \r\n", binType.ToString("X2"), chip_encrypted.ToString("X2")));
 					return;
 				}
-				FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
-				Global.dtm_update.AckStation = 0u;
-				Global.dtm_update.SendPureData(array2, 0, array2.Length);
-				if (!WaitAckPro(3u, array2, 100u))
+				FwUpdateInfo("Send :" + StringPro.GetArrayLog(frame));
+				Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+				Global.dtm_update.SendPureData(frame, 0, frame.Length);
+				if (!WaitAckPro(Const.PROGRAM_START_ACK, frame, 100))
 				{
 					FwUpdateInfo("ProgramStart ack err !\r\n");
 					return;
@@ -571,16 +534,16 @@ namespace DTM
 				{
 					if (i != frameNum - 1)
 					{
-						array2 = Global.dfu.ProgramFlashFrameBuild(array, (uint)(i * 1024), firstLen);
+						frame = Global.dfu.ProgramFlashFrameBuild(binArray, (uint)(i * Const.BLE_DFU_FRMLEN), firstLen);
 					}
 					else
 					{
-						array2 = Global.dfu.ProgramFlashFrameBuild(array, (uint)(i * 1024), lastLen);
+						frame = Global.dfu.ProgramFlashFrameBuild(binArray, (uint)(i * Const.BLE_DFU_FRMLEN), lastLen);
 					}
-					FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
-					Global.dtm_update.AckStation = 0u;
-					Global.dtm_update.SendPureData(array2, 0, array2.Length);
-					if (!WaitAckPro(1u, array2, 100u))
+					FwUpdateInfo("Send :" + StringPro.GetArrayLog(frame));
+					Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+					Global.dtm_update.SendPureData(frame, 0, frame.Length);
+					if (!WaitAckPro(Const.PROGRAM_FLASH_ACK, frame, 100))
 					{
 						FwUpdateInfo("PROGRAM_FLASH ack err !\r\n");
 						FwUpdateProguess(0);
@@ -588,18 +551,18 @@ namespace DTM
 					}
 					Thread.Sleep(20);
 					// For 3 frames this gives 33, 66 and 100.
-					int num3 = (int)((long)(100 * (i + 1)) / (long)frameNum);
-					if (num3 > 100)
+					int progress = (int)(100 * (i + 1) / frameNum);
+					if (progress > 100)
 					{
-						num3 = 100;
+						progress = 100;
 					}
-					FwUpdateProguess(num3);
+					FwUpdateProguess(progress);
 				}
-				array2 = Global.dfu.ProgramEndFrameBuild(array, 1);
-				FwUpdateInfo("Send :" + StringPro.GetArrayLog(array2));
-				Global.dtm_update.AckStation = 0u;
-				Global.dtm_update.SendPureData(array2, 0, array2.Length);
-				if (!WaitAckPro(5u, array2, 100u))
+				frame = Global.dfu.ProgramEndFrameBuild(binArray, Const.PROGRAM_END_RUN);
+				FwUpdateInfo("Send :" + StringPro.GetArrayLog(frame));
+				Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+				Global.dtm_update.SendPureData(frame, 0, frame.Length);
+				if (!WaitAckPro(Const.PROGRAM_END_ACK, frame, 100))
 				{
 					FwUpdateInfo("GetProgramEnd ack err !\r\n");
 					FwUpdateProguess(0);
@@ -618,23 +581,21 @@ namespace DTM
 
 		private bool read_reg(uint addr, ref uint reg_val)
 		{
-			Global.RegValue = 0u;
-			byte[] array = Global.dfu.RegReadFrameBuild(addr);
-			if (array == null)
+			Global.RegValue = 0;
+			byte[] frame = Global.dfu.RegReadFrameBuild(addr);
+			if (frame == null)
 			{
 				return false;
 			}
-			string arrayLog = StringPro.GetArrayLog(array);
-			arrayLog = "Read reg \r\nSend :" + arrayLog;
-			FwUpdateInfo(arrayLog);
-			Global.dtm_update.AckStation = 0u;
-			Global.dtm_update.SendPureData(array, 0, array.Length);
-			uint num = 0u;
-			while (Global.dtm_update.AckStation != 28)
+			FwUpdateInfo("Read reg \r\nSend :" + StringPro.GetArrayLog(frame));
+			Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+			Global.dtm_update.SendPureData(frame, 0, frame.Length);
+			uint waitCnt = 0;
+			while (Global.dtm_update.AckStation != Const.DFU_REG_ACK)
 			{
-				num++;
+				waitCnt++;
 				Thread.Sleep(1);
-				if (num >= 1000)
+				if (waitCnt >= 1000)
 				{
 					return false;
 				}
@@ -646,23 +607,21 @@ namespace DTM
 
 		private bool write_reg(uint addr, uint reg_val, bool bNeedAck)
 		{
-			byte[] array = Global.dfu.RegWriteFrameBuild(addr, reg_val);
-			if (array == null)
+			byte[] frame = Global.dfu.RegWriteFrameBuild(addr, reg_val);
+			if (frame == null)
 			{
 				return false;
 			}
-			string arrayLog = StringPro.GetArrayLog(array);
-			arrayLog = "Write reg \r\nSend :" + arrayLog;
-			FwUpdateInfo(arrayLog);
-			Global.dtm_update.AckStation = 0u;
-			Global.dtm_update.SendPureData(array, 0, array.Length);
-			uint num = 0u;
-			while (Global.dtm_update.AckStation != 28)
+			FwUpdateInfo("Write reg \r\nSend :" + StringPro.GetArrayLog(frame));
+			Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+			Global.dtm_update.SendPureData(frame, 0, frame.Length);
+			uint waitCnt = 0;
+			while (Global.dtm_update.AckStation != Const.DFU_REG_ACK)
 			{
-				num++;
+				waitCnt++;
 				Thread.Sleep(1);
 				// On timeout, a write that does not need an ack still counts as success.
-				if (num >= 1500)
+				if (waitCnt >= 1500)
 				{
 					if (!bNeedAck)
 					{
@@ -677,30 +636,29 @@ namespace DTM
 
 		public bool program_start(byte[] firmware)
 		{
-			byte[] array = null;
-			byte b = BinEncryptedCheck(firmware);
-			switch (b)
+			byte[] frame = null;
+			switch (BinEncryptedCheck(firmware))
 			{
-			case 1:
-				array = Global.dfu.ProgramStartFrameBuild(firmware, bEncrpted: true);
+			case Const.BIN_ENCRYPTED:
+				frame = Global.dfu.ProgramStartFrameBuild(firmware, bEncrpted: true);
 				break;
-			case 2:
-				array = Global.dfu.ProgramStartFrameBuild(firmware, bEncrpted: false);
+			case Const.BIN_UNENCRYPTED:
+				frame = Global.dfu.ProgramStartFrameBuild(firmware, bEncrpted: false);
 				break;
 			default:
 				return false;
 			}
-			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
-			Global.dtm_update.AckStation = 0u;
-			Global.dtm_update.SendPureData(array, 0, array.Length);
-			uint num = 0u;
+			FwUpdateInfo("Send :" + StringPro.GetArrayLog(frame));
+			Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+			Global.dtm_update.SendPureData(frame, 0, frame.Length);
+			uint waitCnt = 0;
 			// Ack 3 answers the start frame, 1 a flash frame and 5 the end frame; each wait allows
 			// about 1500 polls.
-			while (Global.dtm_update.AckStation != 3)
+			while (Global.dtm_update.AckStation != Const.PROGRAM_START_ACK)
 			{
-				num++;
+				waitCnt++;
 				Thread.Sleep(1);
-				if (num >= 1500)
+				if (waitCnt >= 1500)
 				{
 					return false;
 				}
@@ -711,17 +669,16 @@ namespace DTM
 
 		public bool program_flash(byte[] binArray, uint offset, int len)
 		{
-			byte[] array = null;
-			array = Global.dfu.ProgramFlashFrameBuild(binArray, offset, len);
-			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
-			Global.dtm_update.AckStation = 0u;
-			Global.dtm_update.SendPureData(array, 0, array.Length);
-			uint num = 0u;
-			while (Global.dtm_update.AckStation != 1)
+			byte[] frame = Global.dfu.ProgramFlashFrameBuild(binArray, offset, len);
+			FwUpdateInfo("Send :" + StringPro.GetArrayLog(frame));
+			Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+			Global.dtm_update.SendPureData(frame, 0, frame.Length);
+			uint waitCnt = 0;
+			while (Global.dtm_update.AckStation != Const.PROGRAM_FLASH_ACK)
 			{
-				num++;
+				waitCnt++;
 				Thread.Sleep(1);
-				if (num >= 1500)
+				if (waitCnt >= 1500)
 				{
 					return false;
 				}
@@ -732,17 +689,16 @@ namespace DTM
 
 		public bool program_end(byte[] firmWareArr, byte end_para)
 		{
-			byte[] array = null;
-			array = Global.dfu.ProgramEndFrameBuild(firmWareArr, end_para);
-			FwUpdateInfo("Send :" + StringPro.GetArrayLog(array));
-			Global.dtm_update.AckStation = 0u;
-			Global.dtm_update.SendPureData(array, 0, array.Length);
-			uint num = 0u;
-			while (Global.dtm_update.AckStation != 5)
+			byte[] frame = Global.dfu.ProgramEndFrameBuild(firmWareArr, end_para);
+			FwUpdateInfo("Send :" + StringPro.GetArrayLog(frame));
+			Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+			Global.dtm_update.SendPureData(frame, 0, frame.Length);
+			uint waitCnt = 0;
+			while (Global.dtm_update.AckStation != Const.PROGRAM_END_ACK)
 			{
-				num++;
+				waitCnt++;
 				Thread.Sleep(1);
-				if (num >= 1500)
+				if (waitCnt >= 1500)
 				{
 					return false;
 				}
@@ -755,20 +711,20 @@ namespace DTM
 		{
 			string addr = "0";
 			string len = "512";
-			byte[] array = Global.dfu.EfuseReadFrameBuild(addr, len);
-			if (array == null)
+			byte[] frame = Global.dfu.EfuseReadFrameBuild(addr, len);
+			if (frame == null)
 			{
 				return false;
 			}
-			FwUpdateInfo("Read Efuse \r\nSend :" + StringPro.GetArrayLog(array));
-			Global.dtm_update.AckStation = 0u;
-			Global.dtm_update.SendPureData(array, 0, array.Length);
-			uint num = 0u;
-			while (Global.dtm_update.AckStation != 22)
+			FwUpdateInfo("Read Efuse \r\nSend :" + StringPro.GetArrayLog(frame));
+			Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+			Global.dtm_update.SendPureData(frame, 0, frame.Length);
+			uint waitCnt = 0;
+			while (Global.dtm_update.AckStation != Const.PROGRAM_EFUSE_ACK)
 			{
-				num++;
+				waitCnt++;
 				Thread.Sleep(1);
-				if (num >= 1500)
+				if (waitCnt >= 1500)
 				{
 					return false;
 				}
@@ -789,21 +745,21 @@ namespace DTM
 
 		public bool recorvery_chip()
 		{
-			byte[] array = Global.dfu.DevResumeFrameBuild();
-			if (array == null)
+			byte[] frame = Global.dfu.DevResumeFrameBuild();
+			if (frame == null)
 			{
 				return false;
 			}
-			FwUpdateInfo("Recorvery chip \r\nSend :" + StringPro.GetArrayLog(array));
+			FwUpdateInfo("Recorvery chip \r\nSend :" + StringPro.GetArrayLog(frame));
 			// AckStation is cleared before sending here, so an early reply is not overwritten.
-			Global.dtm_update.AckStation = 0u;
-			Global.dtm_update.SendPureData(array, 0, array.Length);
-			uint num = 0u;
-			while (Global.dtm_update.AckStation != 38)
+			Global.dtm_update.AckStation = Const.PROGRAM_ACK_NULL;
+			Global.dtm_update.SendPureData(frame, 0, frame.Length);
+			uint waitCnt = 0;
+			while (Global.dtm_update.AckStation != Const.DFU_RECOVERY_ACK)
 			{
-				num++;
+				waitCnt++;
 				Thread.Sleep(1);
-				if (num >= 1500)
+				if (waitCnt >= 1500)
 				{
 					return false;
 				}
@@ -814,31 +770,28 @@ namespace DTM
 
 		public bool check_chip_enc(ref byte Enc)
 		{
-			bool result = false;
 			byte[] arr_efuse = new byte[512];
 			if (!read_all_efuse(ref arr_efuse))
 			{
-				result = false;
-				Enc = byte.MaxValue;
-				return result;
+				Enc = Const.BIN_UNKOWN;
+				return false;
 			}
 			if (arr_efuse[338] + arr_efuse[339] > 0)
 			{
-				Enc = 1;
+				Enc = Const.BIN_ENCRYPTED;
 			}
 			else
 			{
-				Enc = 2;
+				Enc = Const.BIN_UNENCRYPTED;
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public bool get_chip_type(ref byte chiptype)
 		{
 			bool result = false;
-			uint reg_val = 0u;
-			if (!read_reg(282628u, ref reg_val))
+			uint reg_val = 0;
+			if (!read_reg(0x00045004, ref reg_val))
 			{
 				chiptype = 0;
 				return false;
@@ -847,11 +800,11 @@ namespace DTM
 			// chiptype 0.
 			switch (reg_val)
 			{
-			case 2952u:
+			case MeltaTec.Const.ROM_VERSION_BALBOA:
 				chiptype = 0;
 				result = true;
 				break;
-			case 2953085178u:
+			case 0xB00480FA:
 				chiptype = 1;
 				result = true;
 				break;
@@ -881,15 +834,15 @@ namespace DTM
 
 		public bool set_flash_clk_c4()
 		{
-			uint reg_val = 0u;
-			if (!read_reg(2684404996u, ref reg_val))
+			uint reg_val = 0;
+			if (!read_reg(0xA000C504, ref reg_val))
 			{
 				return false;
 			}
 			// The mask clears bits 18 to 20 and then sets only bit 19, keeping all other bits as
 			// read.
-			reg_val = ((reg_val & 4293132287u) | 0x80000u);
-			if (!write_reg(2684404996u, reg_val, bNeedAck: true))
+			reg_val = (reg_val & 0xFFE3FFFF) | 0x80000;
+			if (!write_reg(0xA000C504, reg_val, bNeedAck: true))
 			{
 				return false;
 			}
@@ -898,14 +851,14 @@ namespace DTM
 
 		public bool set_flash_clk_bali()
 		{
-			uint reg_val = 0u;
-			if (!read_reg(2684395532u, ref reg_val))
+			uint reg_val = 0;
+			if (!read_reg(0xA000A00C, ref reg_val))
 			{
 				return false;
 			}
 			// Clears the low 3 bits and sets the field to 2.
-			reg_val = ((reg_val & 0xFFFFFFF8u) | 2u);
-			if (!write_reg(2684395532u, reg_val, bNeedAck: true))
+			reg_val = (reg_val & 0xFFFFFFF8) | 2;
+			if (!write_reg(0xA000A00C, reg_val, bNeedAck: true))
 			{
 				return false;
 			}
@@ -914,27 +867,26 @@ namespace DTM
 
 		private bool WaitAckPro(uint WantAckValue, byte[] ResendDataArr, uint waitCnt)
 		{
-			uint num = 0u;
-			uint num2 = 0u;
+			uint sleepCnt = 0;
 			Global.reSendFlagA = false;
-			num2 = ((waitCnt >= 5) ? waitCnt : 5u);
+			uint maxCnt = (waitCnt >= 5) ? waitCnt : 5;
 			while (Global.dtm_update.AckStation != WantAckValue)
 			{
 				Thread.Sleep(100);
-				num++;
-				if (num <= num2)
+				sleepCnt++;
+				if (sleepCnt <= maxCnt)
 				{
 					continue;
 				}
 				Global.reSendFlagA = true;
 				Global.dtm_update.SendPureData(ResendDataArr, 0, ResendDataArr.Length);
-				num = 0u;
+				sleepCnt = 0;
 				Thread.Sleep(20);
 				while (Global.dtm_update.AckStation != WantAckValue)
 				{
 					Thread.Sleep(100);
-					num++;
-					if (num > 3)
+					sleepCnt++;
+					if (sleepCnt > 3)
 					{
 						return false;
 					}
@@ -1052,17 +1004,17 @@ namespace DTM
 			this.tbCopyAddr.Size = new System.Drawing.Size(100, 21);
 			this.tbCopyAddr.TabIndex = 10;
 			this.tbCopyAddr.Text = "01040000";
-			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 12f);
-			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 12f);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
-			base.ClientSize = new System.Drawing.Size(599, 457);
-			base.Controls.Add(this.rtbLog);
-			base.Controls.Add(this.groupBox1);
-			base.DoubleBuffered = true;
-			base.Name = "DTM_UPDATE";
+			this.ClientSize = new System.Drawing.Size(599, 457);
+			this.Controls.Add(this.rtbLog);
+			this.Controls.Add(this.groupBox1);
+			this.DoubleBuffered = true;
+			this.Name = "DTM_UPDATE";
 			this.Text = "FirmWareUpdate";
-			base.FormClosing += new System.Windows.Forms.FormClosingEventHandler(DfuForm_FormClosing);
-			base.Load += new System.EventHandler(DfuForm_Load);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(DfuForm_FormClosing);
+			this.Load += new System.EventHandler(DfuForm_Load);
 			this.groupBox1.ResumeLayout(false);
 			this.groupBox1.PerformLayout();
 			this.ResumeLayout(false);
