@@ -249,7 +249,7 @@ namespace DTM
         public byte[] IspCheckFrameBuild()
         {
             ushort totalLen = 6;
-            cDfuFrameInfo ispCheckFrame = new cDfuFrameInfo(totalLen);
+            DfuFrameInfo ispCheckFrame = new DfuFrameInfo(totalLen);
             byte[] frameData = new byte[totalLen + 8];
             ispCheckFrame.cmd_type = 0x00;
             ispCheckFrame.check_sum = 0x00;
@@ -301,7 +301,7 @@ namespace DTM
             {
                 appAddr = binArray.Length - 48;
             }
-            cDfuFrameInfo pdfuStart = new cDfuFrameInfo(totalLen);
+            DfuFrameInfo pdfuStart = new DfuFrameInfo(totalLen);
             pdfuStart.cmd_type = 0x23;
             pdfuStart.data_len = totalLen;
             pdfuStart.check_sum = 0x00;
@@ -339,7 +339,7 @@ namespace DTM
             byte[] frameData = null;
             UInt16 totalLen = 9;
             int checkSum = 0;
-            cDfuFrameInfo pdfuStart = new cDfuFrameInfo(totalLen);
+            DfuFrameInfo pdfuStart = new DfuFrameInfo(totalLen);
             pdfuStart.check_sum = 0x00;
             pdfuStart.data_len = totalLen;
             pdfuStart.cmd_type = 0x23; //cmd_id
@@ -399,7 +399,7 @@ namespace DTM
             {
                 appAddr = binArray.Length - 48;
             }
-            cDfuFrameInfo pdfuStart = new cDfuFrameInfo(totalLen);
+            DfuFrameInfo pdfuStart = new DfuFrameInfo(totalLen);
             pdfuStart.cmd_type = 0x23;
             pdfuStart.data_len = totalLen;
             pdfuStart.check_sum = 0x00;
@@ -529,7 +529,7 @@ namespace DTM
             ushort DataLen = (ushort)(len + 6); //cmd_type+offset+rlen+data[len]
             int wr = 0;
             UInt32 flashAddr = 0;
-            cDfuFrameInfo WriteFlashFrame = new cDfuFrameInfo(DataLen);
+            DfuFrameInfo WriteFlashFrame = new DfuFrameInfo(DataLen);
 
             WriteFlashFrame.check_sum = 0x00;
             WriteFlashFrame.cmd_type = 0x24;  //cmd_id
@@ -813,7 +813,7 @@ namespace DTM
             {
                 appAddr = binArray.Length - 48;
             }
-            cDfuFrameInfo pdfuStart = new cDfuFrameInfo(totalLen);
+            DfuFrameInfo pdfuStart = new DfuFrameInfo(totalLen);
             pdfuStart.cmd_type = 0x23;
             pdfuStart.data_len = totalLen;
             pdfuStart.check_sum = 0x00;
@@ -879,7 +879,7 @@ namespace DTM
             ushort DataLen = (ushort)(len + 6); //cmd_type+offset+rlen+data[len]
             int wr = 0;
             UInt32 flashAddr = 0;
-            cDfuFrameInfo WriteFlashFrame = new cDfuFrameInfo(DataLen);
+            DfuFrameInfo WriteFlashFrame = new DfuFrameInfo(DataLen);
 
             WriteFlashFrame.check_sum = 0x00;
             WriteFlashFrame.cmd_type = 0x24;  //cmd_id
@@ -938,7 +938,7 @@ namespace DTM
             int Flash_Addr = Convert.ToInt32(strAddr, 16);
             // The ushort cast wraps if more than 65535 bytes are given.
             ushort fLen = (ushort)fDataArr.Length;
-            cDfuFrameInfo fUpdateFrame = new cDfuFrameInfo(fLen);
+            DfuFrameInfo fUpdateFrame = new DfuFrameInfo(fLen);
 
             fUpdateFrame.check_sum = 0x00;
             fUpdateFrame.cmd_type = 0x26;
@@ -978,7 +978,7 @@ namespace DTM
                 return null;
             }
             ushort fLen = (ushort)(rLen + 7);
-            cDfuFrameInfo fUpdateFrame = new cDfuFrameInfo(fLen);
+            DfuFrameInfo fUpdateFrame = new DfuFrameInfo(fLen);
 
             fUpdateFrame.data_len = fLen;
             fUpdateFrame.cmd_type = 0x26;

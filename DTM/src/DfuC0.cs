@@ -19,7 +19,7 @@ namespace DTM
         {
             ushort len = 0;
 
-            cDfuFrameInfo infoFrame = new cDfuFrameInfo(len);
+            DfuFrameInfo infoFrame = new DfuFrameInfo(len);
             infoFrame.cmd_type = 0x01;
             infoFrame.data_len = len;
             infoFrame.check_sum = 0;
@@ -501,7 +501,7 @@ namespace DTM
 
             ushort frame_len = (ushort)(len + 6);
 
-            cDfuFrameInfo infoFrame = new cDfuFrameInfo(frame_len);
+            DfuFrameInfo infoFrame = new DfuFrameInfo(frame_len);
             infoFrame.data_len = frame_len;
             infoFrame.cmd_type = 0x26;
 
@@ -600,7 +600,7 @@ namespace DTM
             // The payload is the subcommand, address, count and data, so 1 + 4 + 2 + wr_len.
             ushort frame_len = (ushort)(wr_len + 7);
 
-            cDfuFrameInfo infoFrame = new cDfuFrameInfo(frame_len);
+            DfuFrameInfo infoFrame = new DfuFrameInfo(frame_len);
             infoFrame.cmd_type = 0x27;
             infoFrame.data_len = frame_len;
             infoFrame.check_sum = 0;
@@ -665,7 +665,7 @@ namespace DTM
 
             ushort frame_len = (ushort)(wr_len + 7);
 
-            cDfuFrameInfo infoFrame = new cDfuFrameInfo(frame_len);
+            DfuFrameInfo infoFrame = new DfuFrameInfo(frame_len);
             infoFrame.cmd_type = 0x27;
             infoFrame.data_len = frame_len;
             infoFrame.check_sum = 0;
@@ -954,7 +954,7 @@ namespace DTM
 
             ushort frame_len = (ushort)(len + 5);
 
-            cDfuFrameInfo infoFrame = new cDfuFrameInfo(frame_len);
+            DfuFrameInfo infoFrame = new DfuFrameInfo(frame_len);
             infoFrame.cmd_type = 0x29;
             infoFrame.data_len = frame_len;
             infoFrame.check_sum = 0;

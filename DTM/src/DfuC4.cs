@@ -30,7 +30,7 @@ namespace DTM
         public byte[] IspCheckFrameBuild() //校验进入ISP模式的数据帧的创建
         {
             ushort len = 6;
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             byte[] framearray = new byte[len + 8];
 
             info.cmd_type = 0;
@@ -67,7 +67,7 @@ namespace DTM
         public byte[] GetInfoFrameBuild()
         {
             ushort len = 0;
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 1;
             info.data_len = len;
             info.check_sum = 0;
@@ -97,7 +97,7 @@ namespace DTM
             }
             ushort len = 0;
             len = 24;
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             byte[] framearray = new byte[len + 8];
             info.cmd_type = 2;
             info.check_sum = 0;
@@ -134,7 +134,7 @@ namespace DTM
         {
 
             ushort len = 0;
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 2;
             info.data_len = len;
             info.check_sum = 0;
@@ -264,7 +264,7 @@ namespace DTM
             // The 6 extra bytes are the address and count fields. For example, 16 data bytes give
             // a length of 22 and a 30-byte frame.
             ushort len = (ushort)(data_len + 6);
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x0011;
             info.data_len = len;
             info.check_sum = 0;
@@ -381,7 +381,7 @@ namespace DTM
             int addr = Convert.ToInt32(strAddr, 16);
             int len = Convert.ToInt32(strLen);
             ushort data_len = 6;
-            cDfuFrameInfo info = new cDfuFrameInfo(data_len);
+            DfuFrameInfo info = new DfuFrameInfo(data_len);
             info.cmd_type = 0x12;
             info.data_len = data_len;
             info.check_sum = 0;
@@ -450,7 +450,7 @@ namespace DTM
             ushort len = 7;
             int addr = Convert.ToInt32(strAddr, 16);
             int data_len = Convert.ToInt32(strLen);
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x21;
             info.data_len = len;
             info.check_sum = 0;
@@ -490,7 +490,7 @@ namespace DTM
           ushort len = System.Convert.ToUInt16(strPage);
             ushort data_len = 3;
             int check_sum = 0;
-            cDfuFrameInfo info = new cDfuFrameInfo(data_len);
+            DfuFrameInfo info = new DfuFrameInfo(data_len);
             info.cmd_type = 0x22;
             info.check_sum = 0;
             info.data_len = data_len;
@@ -591,7 +591,7 @@ namespace DTM
             {
                 end_readidx = binArray.Length - 48;
             }
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x23;
             info.data_len = len;
             info.check_sum = 0;
@@ -630,7 +630,7 @@ namespace DTM
             byte[] arrayData = null;
             ushort len = 9;
             int check_sum = 0;
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.check_sum = 0;
             info.data_len = len;
             info.cmd_type = 0x23;
@@ -691,7 +691,7 @@ namespace DTM
             {
                 end_readidx = binArray.Length - 48;
             }
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x23;
             info.data_len = len;
             info.check_sum = 0;
@@ -812,7 +812,7 @@ namespace DTM
             ushort write_len = (ushort)(len+6);
             int check_sum = 0;
             uint encry_addr = 0;
-            cDfuFrameInfo info = new cDfuFrameInfo(write_len);
+            DfuFrameInfo info = new DfuFrameInfo(write_len);
             info.check_sum = 0;
             info.cmd_type = 0x24;
             info.data_len = write_len;
@@ -891,7 +891,7 @@ namespace DTM
             byte[] tmpDataArray = StringPro.HexStringToByte(strData, " ");
             int addr = Convert.ToInt32(strAddr, 16);
             ushort len = (ushort)tmpDataArray.Length;
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.check_sum = 0;
             info.cmd_type = 0x0026;
             info.data_len = len;
@@ -929,7 +929,7 @@ namespace DTM
                 return null;
             }
             ushort len = (ushort)(data_len+7);
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.data_len = len;
             info.cmd_type = 0x26;
             int offset = 0;
@@ -974,7 +974,7 @@ namespace DTM
             int addr = Convert.ToInt32(strAddr, 16);
             int len = Convert.ToInt32(strLen);
             ushort data_len = 7;
-            cDfuFrameInfo info = new cDfuFrameInfo(data_len);
+            DfuFrameInfo info = new DfuFrameInfo(data_len);
             info.cmd_type = 0x27;
             info.data_len = data_len;
             info.check_sum = 0;
@@ -1024,7 +1024,7 @@ namespace DTM
                 return null;
             }
             ushort len = (ushort)(data_len + 7);
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x27;
             info.data_len = len;
             info.check_sum = 0;
@@ -1080,7 +1080,7 @@ namespace DTM
             int addr = (0x1000040 + idx * 40);
             int len = 40;
             ushort data_len = (ushort)(len + 7);
-            cDfuFrameInfo info = new cDfuFrameInfo(data_len);
+            DfuFrameInfo info = new DfuFrameInfo(data_len);
             info.cmd_type = 0x27;
             info.data_len = data_len;
             info.check_sum = 0;
@@ -1265,7 +1265,7 @@ namespace DTM
                 return null;
             }
             ushort len = (ushort)(data_len + 5);
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x29;
             info.data_len = len;
             info.check_sum = 0;
@@ -1314,7 +1314,7 @@ namespace DTM
                 return null;
             }
             ushort frame_len = (ushort)(len + 5);
-            cDfuFrameInfo info = new cDfuFrameInfo(frame_len);
+            DfuFrameInfo info = new DfuFrameInfo(frame_len);
             info.cmd_type = 0x29;
             info.data_len = frame_len;
             info.check_sum = 0;
@@ -1357,7 +1357,7 @@ namespace DTM
             int offset = Convert.ToInt32(strOffset, 16);
             int data_len = Convert.ToInt32(strlen);
             ushort len = 5;
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x29;
             info.data_len = len;
             info.check_sum = 0;
@@ -1442,7 +1442,7 @@ namespace DTM
         public byte[] RegReadFrameBuild(uint addr)
         {
             int data_len = 5;
-            cDfuFrameInfo info = new cDfuFrameInfo((ushort)data_len);
+            DfuFrameInfo info = new DfuFrameInfo((ushort)data_len);
             info.cmd_type = 0x2c;
             info.data_len = (ushort)data_len;
             info.check_sum = 0;
@@ -1478,7 +1478,7 @@ namespace DTM
         public byte[] RegWriteFrameBuild(uint addr, uint val)
         {
             int data_len = 9;
-            cDfuFrameInfo info = new cDfuFrameInfo((ushort)data_len);
+            DfuFrameInfo info = new DfuFrameInfo((ushort)data_len);
             info.cmd_type = 0x2c;
             info.data_len = (ushort)data_len;
             info.check_sum = 0;
@@ -1516,7 +1516,7 @@ namespace DTM
         public byte[] DevResumeFrameBuild()
         {
             ushort len = 0;
-            cDfuFrameInfo info = new cDfuFrameInfo(len);
+            DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x2e;
             info.data_len = len;
             info.check_sum = 0;

@@ -1,4 +1,3 @@
-global using cDfuFrameInfo = MeltaTec.DfuFrameInfo;
 using System;
 using System.Windows.Forms;
 
