@@ -295,11 +295,11 @@ namespace DTM
                 // An encrypted image has 856 more bytes after the 48-byte tail block, so the block
                 // starts further back. For example, with a 10000-byte image it starts at 9096, not
                 // at 9952.
-                appAddr = binArray.Length - 48 - 856;
+                appAddr = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }
             else
             {
-                appAddr = binArray.Length - 48;
+                appAddr = binArray.Length - Const.BLE_IMG_INFO_LEN;
             }
             DfuFrameInfo pdfuStart = new DfuFrameInfo(totalLen);
             pdfuStart.cmd_type = 0x23;
@@ -393,11 +393,11 @@ namespace DTM
             int appAddr = 0;
             if (bEncrpted)
             {
-                appAddr = binArray.Length - 48 - 856;
+                appAddr = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }
             else
             {
-                appAddr = binArray.Length - 48;
+                appAddr = binArray.Length - Const.BLE_IMG_INFO_LEN;
             }
             DfuFrameInfo pdfuStart = new DfuFrameInfo(totalLen);
             pdfuStart.cmd_type = 0x23;
@@ -434,7 +434,7 @@ namespace DTM
         {
             byte[] frameData = null;
             int frameDataPos = 0;
-            UInt16 type = 36;
+            UInt16 type = Const.BLE_DFU_PROGRAM_FLASH;
             // The length goes into 16 bits. len must stay at or below 65528, or the length field
             // wraps and no longer matches the frame.
             int length = len + 7;
@@ -479,7 +479,7 @@ namespace DTM
         {
             byte[] frameData = null;
             int frameDataPos = 0;
-            UInt16 type = 36;
+            UInt16 type = Const.BLE_DFU_PROGRAM_FLASH;
             int length = len + 7;
             int checkSum = 0;
             UInt32 address = 0;
@@ -575,7 +575,7 @@ namespace DTM
         {
             byte[] frameData = null;
             int wr = 0;
-            UInt16 cmd_type = 37;
+            UInt16 cmd_type = Const.BLE_DFU_PROGRAM_END;
             UInt16 data_len = 5;
             int checkSum = 0;
             frameData = new byte[13];
@@ -807,11 +807,11 @@ namespace DTM
             int appAddr = 0;
             if (bEncrpted)
             {
-                appAddr = binArray.Length - 48 - 856;
+                appAddr = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }
             else
             {
-                appAddr = binArray.Length - 48;
+                appAddr = binArray.Length - Const.BLE_IMG_INFO_LEN;
             }
             DfuFrameInfo pdfuStart = new DfuFrameInfo(totalLen);
             pdfuStart.cmd_type = 0x23;

@@ -353,11 +353,11 @@ namespace DTM
             // throws.
             if(bEncrpted)
             {
-                head_offset = binArray.Length - 48 - 856;
+                head_offset = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }
             else
             {
-                head_offset = binArray.Length - 48;
+                head_offset = binArray.Length - Const.BLE_IMG_INFO_LEN;
             }
 
             tx_array = new byte[upgrd_head_len + 8];
@@ -1076,7 +1076,7 @@ namespace DTM
         {
             ushort len = 0;
             byte[] tx;
-            uint cmd = 513;
+            uint cmd = (uint)Const.PLT_RSSI;
 
             int checksum = 0;
 
@@ -1107,14 +1107,14 @@ namespace DTM
         }
 
         /// <summary>
-        /// Command 514 (0x0202) sends a 2-byte payload. The first byte is picked from the two
+        /// Command PLT_CRYS_CALI sends a 2-byte payload. The first byte is picked from the two
         /// flags, and the second is always 0x0a.
         /// </summary>
         public byte[] CrystalCaliFrameBuild( bool bSampleAll, bool bSample10Hz)
         {
             ushort len = 0;
             byte[] tx;
-            uint cmd = 514;
+            uint cmd = (uint)Const.PLT_CRYS_CALI;
 
             int checksum = 0;
 

@@ -585,11 +585,11 @@ namespace DTM
                 // images carry a further 856 bytes after it, so the trailer starts 856 bytes
                 // earlier. The image must be at least that long, or the index goes negative and
                 // the copy throws.
-                end_readidx = binArray.Length - 48 - 856;
+                end_readidx = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }
             else
             {
-                end_readidx = binArray.Length - 48;
+                end_readidx = binArray.Length - Const.BLE_IMG_INFO_LEN;
             }
             DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x23;
@@ -685,11 +685,11 @@ namespace DTM
             int end_readidx = 0;
             if (bEncrpted)
             {
-                end_readidx = binArray.Length - 48 - 856;
+                end_readidx = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }
             else
             {
-                end_readidx = binArray.Length - 48;
+                end_readidx = binArray.Length - Const.BLE_IMG_INFO_LEN;
             }
             DfuFrameInfo info = new DfuFrameInfo(len);
             info.cmd_type = 0x23;
