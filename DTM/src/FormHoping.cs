@@ -57,7 +57,7 @@ namespace DTM
             hoping_interval = 10;
 
             // The enhance option is offered only for protocol type 1.
-            if (Global.usersets.dtm_para.protocol_type != 1)
+            if (Global.usersets.dtm_para.protocol_type != Const.PROTOCOL_TYPE_V1)
             {
                 cbEnhance.Enabled = false;
                 cbEnhance.Checked = false;
@@ -151,7 +151,7 @@ namespace DTM
 
             // A transmit the chip does not take ends the test.
             FunRetInfo after_fun = new FunRetInfo();
-            if (Global.usersets.dtm_para.protocol_type == 1)
+            if (Global.usersets.dtm_para.protocol_type == Const.PROTOCOL_TYPE_V1)
             {
                 return Global.dtm_seria.TransmitV2(
 Global.usersets.dtm_para.transPara,
@@ -244,7 +244,7 @@ ref after_fun);
         {
             FunRetInfo after_pwr_fun = new FunRetInfo();
             // Only protocol type 1 is accepted. If setting TX power fails, nothing starts.
-            if (Global.usersets.dtm_para.protocol_type == 1)
+            if (Global.usersets.dtm_para.protocol_type == Const.PROTOCOL_TYPE_V1)
             {
                     if (!Global.dtm_seria.SetTxPower(Global.usersets.dtm_para.transPara.tx_power, ref after_pwr_fun))
                     {

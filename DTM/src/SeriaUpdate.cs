@@ -138,8 +138,8 @@ namespace DTM
                 while (SerialPortUpdate.IsOpen && SerialPortUpdate.BytesToRead > 0)
                 {
                     byte[] buff = new byte[SerialPortUpdate.BytesToRead];
-                    int num = SerialPortUpdate.Read(buff, 0, buff.Length);
-                    for (int i = 0; i < num; i++)
+                    int readLen = SerialPortUpdate.Read(buff, 0, buff.Length);
+                    for (int i = 0; i < readLen; i++)
                     {
                         rxQueue.Enqueue(buff[i]);
                     }
@@ -157,7 +157,7 @@ namespace DTM
         /// </summary>
         private void SeriaDataProc()
         {
-            byte[] text = new byte[4096];
+            byte[] readBuf = new byte[4096];
             while (SerialPortUpdate.IsOpen)
             {
                 UserSetSeria set = Global.usersets.seriacfg;
@@ -178,11 +178,11 @@ namespace DTM
                 }
                 else
                 {
-                    int len = GetDataFromSerial(text, 0);
+                    int len = GetDataFromSerial(readBuf, 0);
                     if (len > 0)
                     {
                         byte[] chunk = new byte[len];
-                        Array.Copy(text, chunk, len);
+                        Array.Copy(readBuf, chunk, len);
                         mcbParse.GetCurMsg(chunk);
                     }
                 }
