@@ -23,7 +23,7 @@ namespace MeltaTec
             // before reading memory.
             switch (chipType)
             {
-                case 0:
+                case Const.CHIP_TYPE_BALBOA:
                     // Type 0 differs from the others only in base address: 0x1000000 instead of
                     // 0x200000, with system information 0x40 above boot information.
                     SysInfoAddr = 0x1000040;
@@ -33,12 +33,12 @@ namespace MeltaTec
                     ProFlashStartLen = 41;
                     ProDataStartLen = 9;
                     break;
-                case 1:
-                case 2:
-                case 3:
-                case 5:
-                case 6:
-                case 254:
+                case Const.CHIP_TYPE_BALI:
+                case Const.CHIP_TYPE_CAIRO:
+                case Const.CHIP_TYPE_BALBOAII:
+                case Const.CHIP_TYPE_5405:
+                case Const.CHIP_TYPE_5410:
+                case Const.CHIP_TYPE_BALI_FPGA:
                     SysInfoAddr = 0x200040;
                     BootInfoAddr = 0x200000;
                     SysInfoLen = 400;

@@ -4723,13 +4723,13 @@ namespace MeltaTec
 
         public bool IsC4()
         {
-            uint adr = 282628;
+            uint adr = 0x00045004;
             uint val = 0;
             if (!ReadReg(adr, ref val))
             {
                 return false;
             }
-            if (val == 0xb88)
+            if (val == Const.ROM_VERSION_BALBOA)
             {
                 return true;
             }
@@ -4739,7 +4739,7 @@ namespace MeltaTec
         public bool ChipTypeGet(ref byte chiptype)
         {
             bool res = false;
-            uint adr = 282628;
+            uint adr = 0x00045004;
             uint val = 0;
             if (!ReadReg(adr, ref val))
             {
@@ -4749,41 +4749,41 @@ namespace MeltaTec
             // Types 2 and 3 are assigned but still return false. Unknown values give 0xFF.
             switch (val)
             {
-                case 2952:
+                case Const.ROM_VERSION_BALBOA:
                      { 
-                        chiptype = 0;
+                        chiptype = Const.CHIP_TYPE_BALBOA;
                         res = true;
                     }; break;
-                case 3489923:
+                case Const.ROM_VERSION_CAIRO:
                     {
-                        chiptype = 2;
+                        chiptype = Const.CHIP_TYPE_CAIRO;
                     }; break;
-                case 4164576473:
+                case Const.ROM_VERSION_BALI:
                     {
-                        chiptype = 1;
+                        chiptype = Const.CHIP_TYPE_BALI;
                         res = true;
                     }; break;
-                case 2803481387:
+                case 0xA719BB2B:
                     {
-                        chiptype = 1;
+                        chiptype = Const.CHIP_TYPE_BALI;
                         res = true;
                     }; break;
-                case 1763584587:
+                case 0x691E2A4B:
                     {
-                        chiptype = 1;
+                        chiptype = Const.CHIP_TYPE_BALI;
                         res = true;
                     }; break;
-                case 3389993927:
+                case Const.ROM_VERSION_BALBOAII:
                     {
-                        chiptype = 3;
+                        chiptype = Const.CHIP_TYPE_BALBOAII;
                     }; break;
-                case 2953085178:
+                case 0xB00480FA:
                     {
-                        chiptype = 2;
+                        chiptype = Const.CHIP_TYPE_CAIRO;
                     }; break;
                 default:
                     {
-                        chiptype = 0xff;
+                        chiptype = Const.CHIP_TYPE_UNKOWN;
                         res = false;
                     }; break;
             }
