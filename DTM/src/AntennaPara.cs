@@ -22,7 +22,7 @@ namespace DTM
 		/// True edits transPara and false edits revPara. This is fixed for the life of the dialog.
 		/// </summary>
 		private bool bTxClick;
-		private cAntennaPara curAntannaPara;
+		private cAntennaPara curAntennaPara;
 
 
 		private System.ComponentModel.IContainer components;
@@ -52,7 +52,7 @@ namespace DTM
 
 		public AntennaPara(bool bTx)
 		{
-			curAntannaPara = new cAntennaPara();
+			curAntennaPara = new cAntennaPara();
 			bTxClick = bTx;
 			//
 			// Required for Windows Form Designer support
@@ -173,19 +173,19 @@ namespace DTM
 		}
 
 		/// <summary>
-		/// Reads the enabled boxes into curAntannaPara. An empty box shows a message and returns
+		/// Reads the enabled boxes into curAntennaPara. An empty box shows a message and returns
 		/// early without setting b_valid.
 		/// </summary>
 		private void GetAntennaPara()
 		{
-			curAntannaPara.sw_pattern_len = (byte)(this.numPatternLen.Value);
-			if (curAntannaPara.sw_pattern_len > 16)
+			curAntennaPara.sw_pattern_len = (byte)(this.numPatternLen.Value);
+			if (curAntennaPara.sw_pattern_len > 16)
 			{
-				curAntannaPara.sw_pattern_len = 16;
+				curAntennaPara.sw_pattern_len = 16;
 				this.numPatternLen.Value = 16;
 			}
 
-			for (byte i=0; i < curAntannaPara.sw_pattern_len; i++)
+			for (byte i=0; i < curAntennaPara.sw_pattern_len; i++)
 			{
 				if(antennaIDTextBox[i].Text=="")
 				{
@@ -194,14 +194,14 @@ namespace DTM
 				}
 			}
 
-			for (byte i=0; i < curAntannaPara.sw_pattern_len; i++)
+			for (byte i=0; i < curAntennaPara.sw_pattern_len; i++)
 			{						
 				// MaxLength 2 and the digit-only KeyPress filter keep typed input within 0..99. A
 				// conversion failure throws into the OK handler's catch.
-				curAntannaPara.arr_antenna_id[i]=Convert.ToByte(antennaIDTextBox[i].Text);
+				curAntennaPara.arr_antenna_id[i]=Convert.ToByte(antennaIDTextBox[i].Text);
 			}
 
-			curAntannaPara.b_valid = true ;
+			curAntennaPara.b_valid = true ;
 		}
 
         // OK
@@ -212,19 +212,19 @@ namespace DTM
                 // GetAntennaPara can return without setting b_valid, which leaves the dialog open
                 // for another try.
                 GetAntennaPara();
-                if (curAntannaPara.b_valid)
+                if (curAntennaPara.b_valid)
                 {
                     if (bTxClick)
                     {
                         Global.usersets.dtm_para.transPara.antenna_para.sw_pattern_len = (byte)this.numPatternLen.Value;
-                        // CopyTo copies every slot of curAntannaPara's array, including slots past
+                        // CopyTo copies every slot of curAntennaPara's array, including slots past
                         // the pattern length.
-                        curAntannaPara.arr_antenna_id.CopyTo(Global.usersets.dtm_para.transPara.antenna_para.arr_antenna_id, 0);
+                        curAntennaPara.arr_antenna_id.CopyTo(Global.usersets.dtm_para.transPara.antenna_para.arr_antenna_id, 0);
                     }
                     else
                     {
                         Global.usersets.dtm_para.revPara.antenna_para.sw_pattern_len = (byte)this.numPatternLen.Value;
-                        curAntannaPara.arr_antenna_id.CopyTo(Global.usersets.dtm_para.revPara.antenna_para.arr_antenna_id, 0);
+                        curAntennaPara.arr_antenna_id.CopyTo(Global.usersets.dtm_para.revPara.antenna_para.arr_antenna_id, 0);
                     }
 
                     DialogResult = DialogResult.OK;
@@ -245,7 +245,7 @@ namespace DTM
         {
             // The Cancel button's designer DialogResult is Cancel, so the shared settings stay
             // untouched.
-            curAntannaPara.b_valid = false;
+            curAntennaPara.b_valid = false;
             Close();
         }
 

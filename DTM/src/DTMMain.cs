@@ -284,13 +284,13 @@ namespace DTM
         /// image tail. The image must be at least 48 bytes long, or 904 bytes when encrypted, or
         /// the start index goes negative.
         /// </summary>
-        public byte[] ProgramStartFrameBuild(byte[] binArray, bool bEncrpted)
+        public byte[] ProgramStartFrameBuild(byte[] binArray, bool bEncrypted)
         {
             byte[] frameData = null;
             ushort totalLen = 0x29;
             int checkSum = 0;
             int appAddr = 0;
-            if (bEncrpted)
+            if (bEncrypted)
             {
                 // An encrypted image has 856 more bytes after the 48-byte tail block, so the block
                 // starts further back. For example, with a 10000-byte image it starts at 9096, not
@@ -385,13 +385,13 @@ namespace DTM
         /// <summary>
         /// Same as ProgramStartFrameBuild, but with a 0x28-byte payload and no leading 0x00 byte.
         /// </summary>
-        public byte[] ProgramStartFrameBuildEx(byte[] binArray, bool bEncrpted)
+        public byte[] ProgramStartFrameBuildEx(byte[] binArray, bool bEncrypted)
         {
             byte[] frameData = null;
             ushort totalLen = 0x28;
             int checkSum = 0;
             int appAddr = 0;
-            if (bEncrpted)
+            if (bEncrypted)
             {
                 appAddr = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }
@@ -768,17 +768,17 @@ namespace DTM
         /// binInfo must be copied to the builder before the call, because the builder reads it from
         /// its own field.
         /// </summary>
-        public byte[] ProgramStartFrameBuild(byte[] binArray, bool bEncrpted)
+        public byte[] ProgramStartFrameBuild(byte[] binArray, bool bEncrypted)
         {
             if (Global.usersets.dfucfg.protocol == (int)Protocol.c4)
             {
                 Global.dfu_c4.binInfo = binInfo;
-                return Global.dfu_c4.ProgramStartFrameBuild(binArray, bEncrpted);
+                return Global.dfu_c4.ProgramStartFrameBuild(binArray, bEncrypted);
             }
             else
             {
                 Global.dfu_c0.binInfo = binInfo;
-                return Global.dfu_c0.ProgramStartFrameBuild(binArray, bEncrpted);
+                return Global.dfu_c0.ProgramStartFrameBuild(binArray, bEncrypted);
             }
         }
         /// <summary>
@@ -799,13 +799,13 @@ namespace DTM
         /// Builds the 0x28-byte start frame locally, with no protocol dispatch. The image size
         /// rules are the same as in cUpdate.ProgramStartFrameBuild.
         /// </summary>
-        public byte[] ProgramStartFrameBuildEx(byte[] binArray, bool bEncrpted)
+        public byte[] ProgramStartFrameBuildEx(byte[] binArray, bool bEncrypted)
         {
             byte[] frameData = null;
             ushort totalLen = 0x28;
             int checkSum = 0;
             int appAddr = 0;
-            if (bEncrpted)
+            if (bEncrypted)
             {
                 appAddr = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }

@@ -180,14 +180,14 @@ namespace DTM
 			}
 		}
 
-		public void ProguessPro(int info)
+		public void ProgressPro(int info)
 		{
 			pbFirmwareUpdate.Value = info;
 		}
 
-		public void FwUpdateProguess(int info)
+		public void FwUpdateProgress(int info)
 		{
-			UIInt method = ProguessPro;
+			UIInt method = ProgressPro;
 			Invoke(method, info);
 		}
 
@@ -294,7 +294,7 @@ namespace DTM
 				{
 					FwUpdateInfo("IspCheck fail,please check uart connnection ! \r\n");
 				}
-				else if (!recorvery_chip())
+				else if (!recovery_chip())
 				{
 					FwUpdateInfo("Chip recorvery fail ! \r\n");
 				}
@@ -501,10 +501,10 @@ namespace DTM
 				switch (binType)
 				{
 				case Const.BIN_ENCRYPTED:
-					frame = Global.dfu.ProgramStartFrameBuild(binArray, bEncrpted: true);
+					frame = Global.dfu.ProgramStartFrameBuild(binArray, bEncrypted: true);
 					break;
 				case Const.BIN_UNENCRYPTED:
-					frame = Global.dfu.ProgramStartFrameBuild(binArray, bEncrpted: false);
+					frame = Global.dfu.ProgramStartFrameBuild(binArray, bEncrypted: false);
 					break;
 				default:
 					FwUpdateInfo("firmware update failed, pattern error ! \r\n");
@@ -546,7 +546,7 @@ namespace DTM
 					if (!WaitAckPro(Const.PROGRAM_FLASH_ACK, frame, 100))
 					{
 						FwUpdateInfo("PROGRAM_FLASH ack err !\r\n");
-						FwUpdateProguess(0);
+						FwUpdateProgress(0);
 						return;
 					}
 					Thread.Sleep(20);
@@ -556,7 +556,7 @@ namespace DTM
 					{
 						progress = 100;
 					}
-					FwUpdateProguess(progress);
+					FwUpdateProgress(progress);
 				}
 				frame = Global.dfu.ProgramEndFrameBuild(binArray, Const.PROGRAM_END_RUN);
 				FwUpdateInfo("Send :" + StringPro.GetArrayLog(frame));
@@ -565,7 +565,7 @@ namespace DTM
 				if (!WaitAckPro(Const.PROGRAM_END_ACK, frame, 100))
 				{
 					FwUpdateInfo("GetProgramEnd ack err !\r\n");
-					FwUpdateProguess(0);
+					FwUpdateProgress(0);
 				}
 				else
 				{
@@ -574,7 +574,7 @@ namespace DTM
 						FwUpdateInfo("Send data twice !\r\n");
 					}
 					FwUpdateInfo("FirmWarre update complete \r\n");
-					FwUpdateProguess(0);
+					FwUpdateProgress(0);
 				}
 			}
 		}
@@ -640,10 +640,10 @@ namespace DTM
 			switch (BinEncryptedCheck(firmware))
 			{
 			case Const.BIN_ENCRYPTED:
-				frame = Global.dfu.ProgramStartFrameBuild(firmware, bEncrpted: true);
+				frame = Global.dfu.ProgramStartFrameBuild(firmware, bEncrypted: true);
 				break;
 			case Const.BIN_UNENCRYPTED:
-				frame = Global.dfu.ProgramStartFrameBuild(firmware, bEncrpted: false);
+				frame = Global.dfu.ProgramStartFrameBuild(firmware, bEncrypted: false);
 				break;
 			default:
 				return false;
@@ -743,7 +743,7 @@ namespace DTM
 			return true;
 		}
 
-		public bool recorvery_chip()
+		public bool recovery_chip()
 		{
 			byte[] frame = Global.dfu.DevResumeFrameBuild();
 			if (frame == null)

@@ -338,7 +338,7 @@ namespace DTM
         /// Upgrade start frame. It places the command id (35) in the command field and sends 40
         /// bytes of the image header as the payload.
         /// </summary>
-        public byte[] ProgramStartFrameBuild(byte[] binArray, bool bEncrpted)
+        public byte[] ProgramStartFrameBuild(byte[] binArray, bool bEncrypted)
         {
             byte[] tx_array = null;
             int byte_index = 0;
@@ -351,7 +351,7 @@ namespace DTM
             // the image is encrypted. For example, an unencrypted 10000-byte image yields header
             // bytes 9952 to 9991. An image shorter than this offset gives a negative index and
             // throws.
-            if(bEncrpted)
+            if(bEncrypted)
             {
                 head_offset = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }

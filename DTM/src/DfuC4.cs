@@ -573,13 +573,13 @@ namespace DTM
         /// Command 0x23 with a 41-byte payload: a leading 0 followed by 40 bytes taken from the
         /// image tail.
         /// </summary>
-        public byte[] ProgramStartFrameBuild(byte[] binArray,bool bEncrpted)
+        public byte[] ProgramStartFrameBuild(byte[] binArray,bool bEncrypted)
         {
             byte[] arrayData = null;
             ushort len = 41;
             int check_sum = 0;
             int end_readidx =0;
-            if (bEncrpted)
+            if (bEncrypted)
             {
                 // Unencrypted images have their 48-byte trailer read from Length-48. Encrypted
                 // images carry a further 856 bytes after it, so the trailer starts 856 bytes
@@ -677,13 +677,13 @@ namespace DTM
         /// Command 0x23 with a 40-byte payload that has no leading 0 byte: all 40 bytes come from
         /// the image's trailer.
         /// </summary>
-        public byte[] ProgramStartFrameBuildEx(byte[] binArray, bool bEncrpted)
+        public byte[] ProgramStartFrameBuildEx(byte[] binArray, bool bEncrypted)
         {
             byte[] arrayData = null;
             ushort len = 40;
             int check_sum = 0;
             int end_readidx = 0;
-            if (bEncrpted)
+            if (bEncrypted)
             {
                 end_readidx = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             }
@@ -1702,14 +1702,14 @@ namespace DTM
         /// </summary>
         public int GetChecksum(byte[] bytesToCalc, int offset, int len)
         {
-            int checksun = 0;
+            int checksum = 0;
             // An offset+len past the end of the array throws IndexOutOfRangeException. A len of
             // zero returns 0.
             for (int i = 0; i < len; i++)
             {
-                checksun += bytesToCalc[offset + i];
+                checksum += bytesToCalc[offset + i];
             }
-            return checksun;
+            return checksum;
         }
     }
 

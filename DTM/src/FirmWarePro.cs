@@ -105,7 +105,7 @@ namespace DTM
 
 
 
-        public uint get_firmware_chceksum()
+        public uint get_firmware_checksum()
         {
             return 0;
         }

@@ -41,11 +41,11 @@ namespace DTM
         {
             Global.log_cfg_data = new cUartLogSet();
             new XmlHelper(new cPath().UartLogXmlPath).ParseLogSet(Global.log_cfg_data);
-            Global.GlogPro.listDisCorlor.Clear();
+            Global.GlogPro.listDisColor.Clear();
             for (int i = 0; i < 64; i++)
             {
                 string name = (string)typeof(UserSetSeria).GetProperty("type" + i + "_color").GetValue(Global.usersets.seriacfg, null);
-                Global.GlogPro.listDisCorlor.Add(string.IsNullOrEmpty(name) ? Color.Black : ColorTranslator.FromHtml(name));
+                Global.GlogPro.listDisColor.Add(string.IsNullOrEmpty(name) ? Color.Black : ColorTranslator.FromHtml(name));
             }
             logTimer = new Timer();
             logTimer.Interval = 100;
@@ -55,7 +55,7 @@ namespace DTM
 
         private void logTimer_Tick(object sender, EventArgs e)
         {
-            List<cDisplayInfo> listInfo = Global.GlogPro.UpodataLogInfo(false, null);
+            List<cDisplayInfo> listInfo = Global.GlogPro.UpdateLogInfo(false, null);
             if (listInfo != null)
             {
                 foreach (cDisplayInfo info in listInfo)

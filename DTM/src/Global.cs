@@ -56,7 +56,7 @@ namespace DTM
         }
 
         /// <summary>
-        /// Index into GlogPro.listDisCorlor of the colour for the program's own lines.
+        /// Index into GlogPro.listDisColor of the colour for the program's own lines.
         /// </summary>
         public enum LogLevel
         {

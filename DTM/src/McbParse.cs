@@ -497,14 +497,14 @@ namespace DTM
             
 
             string dis_str1 = showStr + infostr + parastr + filedstr+ "\n";
-            var dis_colors = DTM.Global.GlogPro.listDisCorlor;
+            var dis_colors = DTM.Global.GlogPro.listDisColor;
             // The display colour is indexed by log type. A type beyond the colour list falls back
             // to the LogInfo colour.
             byte color_idx = p_pkg_info.Type < dis_colors.Count() ? p_pkg_info.Type : (byte)DTM.Global.LogLevel.LogInfo;
             var log_color = dis_colors[color_idx];
             
             cDisplayInfo dis_info = new cDisplayInfo(log_color, dis_str1);
-            DTM.Global.GlogPro.UpodataLogInfo(true, dis_info);
+            DTM.Global.GlogPro.UpdateLogInfo(true, dis_info);
 
           
         }
@@ -582,8 +582,8 @@ namespace DTM
                             strShow += Encoding.GetEncoding("gb2312").GetString(rnproBuf);
                         }
 
-                        cDisplayInfo di = new cDisplayInfo(Global.GlogPro.listDisCorlor[(byte)DTM.Global.LogLevel.LogInfo], strShow);
-                        DTM.Global.GlogPro.UpodataLogInfo(true, di);
+                        cDisplayInfo di = new cDisplayInfo(Global.GlogPro.listDisColor[(byte)DTM.Global.LogLevel.LogInfo], strShow);
+                        DTM.Global.GlogPro.UpdateLogInfo(true, di);
                     }
                     else if(AspenInRxIdx-i >= 5)
                     {

@@ -23,7 +23,7 @@ namespace DTM
         CancellationToken token;
         private readonly object _objLock = new object();
         
-        public List<Color> listDisCorlor;
+        public List<Color> listDisColor;
         public RichTextBox userRichBox;
         public int idx_pro;
         public bool bUserLogHex;
@@ -48,7 +48,7 @@ namespace DTM
         public UartLogDisplayPro()
         {
             GLogInfo = new List<cDisplayInfo>();
-            listDisCorlor = new List<Color>(64);
+            listDisColor = new List<Color>(64);
             bUserLogHex = true;
         }
 
@@ -56,7 +56,7 @@ namespace DTM
         /// With update true, appends info and returns null; otherwise returns every buffered entry
         /// and empties the buffer, or returns null when nothing is buffered.
         /// </summary>
-        public List<cDisplayInfo> UpodataLogInfo( bool update, cDisplayInfo info)
+        public List<cDisplayInfo> UpdateLogInfo( bool update, cDisplayInfo info)
         {
           List<cDisplayInfo> tmp = new List<cDisplayInfo>();
 
