@@ -447,7 +447,7 @@ namespace DTM
             frameData[frameDataPos++] = (byte)((type >> 8) & 0xff);
             frameData[frameDataPos++] = (byte)(length & 0xff);
             frameData[frameDataPos++] = (byte)((length >> 8) & 0xff);
-            frameData[frameDataPos++] = (byte)0x01;  //write flash
+            frameData[frameDataPos++] = 0x01;  //write flash
 
             // The address is the load address plus the chunk offset into the image, so each chunk
             // lands where it sits in the image. For example, 0x01000000 + 0x400 gives 0x01000400.
@@ -492,11 +492,11 @@ namespace DTM
             frameData[frameDataPos++] = (byte)((length >> 8) & 0xff);
             if (bExFlash)
             {
-                frameData[frameDataPos++] = (byte)(0x11);  //write ext flash
+                frameData[frameDataPos++] = 0x11;  //write ext flash
             }
             else
             {
-                frameData[frameDataPos++] = (byte)0x01;  //write int flash            
+                frameData[frameDataPos++] = 0x01;  //write int flash            
             }
             address = (flashAddr + offset);
             frameData[frameDataPos++] = (byte)(address & 0xff);

@@ -106,14 +106,14 @@ namespace DTM
             strGet = "ProductID:          " + StringPro.GetArrayLog(productid, false) + "(" 
                                             + pid.ToString() + ")\r\n";
             strADD += strGet;
-            strGet = "ECIES:              \r\n" + StringPro.GetArrayLog(ecies, (byte)32);
+            strGet = "ECIES:              \r\n" + StringPro.GetArrayLog(ecies, 32);
             strADD += strGet;
             strGet = "Reserved:           " + StringPro.GetArrayLog(reserved) + "\r\n";
             strADD += strGet;
             strGet = "RSA:                \r\n" + StringPro.GetArrayLog(rsa) + "\r\n";
             strADD += strGet;
 
-            strGet = "Sign:               \r\n" + StringPro.GetArrayLog(sign, (byte)32);
+            strGet = "Sign:               \r\n" + StringPro.GetArrayLog(sign, 32);
             strADD += strGet;
             strADD += "/**********************************************      End      ************************************************/\r\n\r\n";
             return strADD;
