@@ -97,7 +97,7 @@ namespace MeltaTec
             arrAppInfo[offset++] = (byte)NameLen;
 
             arrAppInfo[offset++] = fwInfo.firmware_type;
-            Reserved = (ushort)0x0000;
+            Reserved = 0x0000;
             arrAppInfo[offset++] = (byte)Reserved;
             arrAppInfo[offset++] = (byte)(Reserved >> 8);
         }

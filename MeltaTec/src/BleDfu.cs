@@ -1477,7 +1477,7 @@ namespace MeltaTec
             dfu.check_sum = 0;
 
             uint index = 0;
-            dfu.arrayData[index++] = (byte)(0x01);
+            dfu.arrayData[index++] = 0x01;
             dfu.arrayData[index++] = (byte)(off & 0xFF);
             dfu.arrayData[index++] = (byte)(off >> 8 & 0xFF);
             dfu.arrayData[index++] = (byte)(rdLen & 0xFF);
@@ -2360,7 +2360,7 @@ namespace MeltaTec
         /// </summary>
         public byte[] UnLockFlashFrameBuild(byte ctrlData, byte subCmd)
         {
-            ushort payLoadLen = (ushort)4;
+            ushort payLoadLen = 4;
             DfuFrameInfo dfu = new DfuFrameInfo(payLoadLen);
             dfu.cmd_type = 0x207;
             dfu.data_len = payLoadLen;

@@ -41,12 +41,12 @@ namespace MeltaTec
         public BtFwCfg(byte pType, byte pIoType, byte pIoPin, UInt32 baudrate, UInt32 addrSave, string strBtFwPath)
         {
             arrBtData = new byte[16];
-            DownloadEnable = (byte)1;
+            DownloadEnable = 1;
             PowerType = pType;
             PowerIoType = pIoType;
             PowerIoPin = pIoPin;
             Baudrate = baudrate;
-            FwLen = (UInt32)0;
+            FwLen = 0;
             curLoadAddr = addrSave;
 
             byte[] arrTmep = StringPro.BinFileRead(strBtFwPath);

@@ -135,7 +135,7 @@ namespace MeltaTec
         /// Command words stay below 0x8000, so they fit a signed short. A new code at 0x8000 or
         /// above would need an unchecked cast.
         /// </summary>
-        public const short PLT_CRYS_CALI = (short)0x0202;
+        public const short PLT_CRYS_CALI = 0x0202;
         public const short PLT_RESET_DUT = (short)0X0203;
         public const short PLT_SRAM_TEST = (short)0X0204;
 
@@ -804,16 +804,16 @@ namespace MeltaTec
         public const byte FORM_MAIN_ENC = 8;
         public const byte FORM_MAIN_DEFAULT = 9;
         /********BALBOA A CHIPINFO********/
-        public const short CHIP_INFO_C1 = (short)0x1EA8;
+        public const short CHIP_INFO_C1 = 0x1EA8;
         /// <summary>
         /// 0x0B88 is also the low 16 bits of ROM_VERSION_BALBOA (0x00000B88).
         /// </summary>
-        public const short CHIP_INFO_C4 = (short)0x0B88;
+        public const short CHIP_INFO_C4 = 0x0B88;
 
-        public const uint ROM_VERSION_BALBOA = (uint)0x00000B88;
-        public const uint ROM_VERSION_BALI = (uint)0xF83A64D9;
+        public const uint ROM_VERSION_BALBOA = 0x00000B88;
+        public const uint ROM_VERSION_BALI = 0xF83A64D9;
         public const uint ROM_VERSION_CAIRO = 0x00354083;
-        public const uint ROM_VERSION_BALBOAII = (uint)0xCA0F33C7;
+        public const uint ROM_VERSION_BALBOAII = 0xCA0F33C7;
 
         public const byte CHIP_TYPE_BALBOA = 0;
         public const byte CHIP_TYPE_BALI = 1;

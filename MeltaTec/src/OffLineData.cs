@@ -636,7 +636,7 @@ namespace MeltaTec
 
             var strGet5 = strGet4 + strInfo;
 
-            strInfo = "EraseData(52 Bytes):        \r\n" + StringPro.GetArrayLog(erase_data.ArrEraseData, (byte)8) + "\r\n";
+            strInfo = "EraseData(52 Bytes):        \r\n" + StringPro.GetArrayLog(erase_data.ArrEraseData, 8) + "\r\n";
 
             var strGet6 = strGet5 + strInfo;
 
@@ -749,7 +749,7 @@ namespace MeltaTec
 
             var strGet5 = strGet4 + strInfo;
 
-            strInfo = "EraseData(52 Bytes):        \r\n" + StringPro.GetArrayLog(erase_data.ArrEraseData, (byte)8) + "\r\n";
+            strInfo = "EraseData(52 Bytes):        \r\n" + StringPro.GetArrayLog(erase_data.ArrEraseData, 8) + "\r\n";
 
             var strGet6 = strGet5 + strInfo;
 

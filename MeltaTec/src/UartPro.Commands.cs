@@ -1723,7 +1723,7 @@ namespace MeltaTec
 
         #endregion Update flash
 
-        #region SysCofig
+        #region SysConfig
 
         /// <summary>
         /// Accepts addr only if it is 4096-aligned and outside the application region rounded out
@@ -4410,7 +4410,7 @@ namespace MeltaTec
         }
         #endregion
 
-        #region BautRate Change
+        #region BaudRate Change
 
         private void timSetBaudrate_Elapsed(object sender, ElapsedEventArgs e)
         {

@@ -333,26 +333,26 @@ namespace MeltaTec
         {
             try
             {
-                int num = 0;
+                int readLen = 0;
                 if (CommSerialPort.IsOpen == false)
                     return;
                 while (CommSerialPort.BytesToRead > 0)
                 {
                     //读取串口数据 
                     byte[] buff = new byte[CommSerialPort.BytesToRead];
-                    num = CommSerialPort.Read(buff, 0, buff.Length);
+                    readLen = CommSerialPort.Read(buff, 0, buff.Length);
 
-                    if (num > 0)
+                    if (readLen > 0)
                     {
                         // Fast path when the block fits before the end of the ring. Otherwise
                         // bytes are written one by one with wrap-around.
-                        if (RxIdx + num <= MAX_REV_LENGTH)
+                        if (RxIdx + readLen <= MAX_REV_LENGTH)
                         {
-                            Array.Copy(buff, 0, RevBuffer, RxIdx, num);
+                            Array.Copy(buff, 0, RevBuffer, RxIdx, readLen);
                         }
                         else
                         {
-                            for (int i = 0; i < num; i++)
+                            for (int i = 0; i < readLen; i++)
                             {
                                 RevBuffer[(RxIdx + i) % RevBuffer.Length] = buff[i];
                             }
@@ -360,7 +360,7 @@ namespace MeltaTec
                         // Keeps RxIdx in 0..MAX_REV_LENGTH-1, in one store, so the reading thread
                         // never sees it past the ring's end. Example: 30700 + 200 = 30900 becomes
                         // 180.
-                        RxIdx = (RxIdx + num) % MAX_REV_LENGTH;
+                        RxIdx = (RxIdx + readLen) % MAX_REV_LENGTH;
                     }
                     else
                     {
