@@ -27,7 +27,7 @@ namespace DTM
             AspenInRxIdx = 0;
             // One 30 KB receive buffer is shared by the text-line, log-packet and firmware-update
             // parsers. Whichever receive method runs appends to it.
-            AspenInBuffer = new byte[30*1024];
+            AspenInBuffer = new byte[Const.IOS_INPUT_BUFFER_LEN];
 
             eventNotify = new EventAggregator.UartEventNotifier();
             // One-shot timer. It is re-armed after each flush in UrtRcvPackage, so it fires 1.5 s

@@ -47,7 +47,7 @@ namespace DTM
             SerialSendBuffer = new byte[MAX_SEND_LENGTH];
             SerialPortMain = new SerialPort();
             AspenInRxIdx = 0;
-            AspenInBuffer = new byte[1024 * 30];
+            AspenInBuffer = new byte[Const.IOS_INPUT_BUFFER_LEN];
             UIEvent = new UiEventNotifier();
 
             tokenSource = new CancellationTokenSource();

@@ -105,7 +105,7 @@ namespace DTM
             SerialPortMain = new SerialPort();
 
             AspenInRxIdx = 0;
-            AspenInBuffer = new byte[30720];
+            AspenInBuffer = new byte[Const.IOS_INPUT_BUFFER_LEN];
             UIEvent = new UiEventNotifier();
             tokenSource = new CancellationTokenSource();
             resetEvent = new ManualResetEvent(false);

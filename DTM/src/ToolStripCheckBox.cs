@@ -63,7 +63,7 @@ namespace DTM
                 // height minus 6 to roughly center the glyph vertically.
                 Point pos = new Point(0, Height / 2 - 6);
                 Size textSize = TextRenderer.MeasureText(Text, Font);
-                Rectangle CheckBoxRec = new Rectangle((int)(pos.X + 13), pos.Y, (int)textSize.Width, (int)textSize.Height);
+                Rectangle CheckBoxRec = new Rectangle(pos.X + 13, pos.Y, textSize.Width, textSize.Height);
 
                 CheckBoxState CheckState = IsChecked ? CheckBoxState.CheckedNormal : CheckBoxState.UncheckedNormal;
                 CheckBoxRenderer.DrawCheckBox(e.Graphics, pos, CheckBoxRec, Text, Font, false, CheckState);
