@@ -43,21 +43,21 @@ namespace MeltaTec
             // overwrites bytes 0..5.
             byte[] arr = new byte[32];
             arr[0] = (byte)flash_start_addr;
-            arr[1] = (byte)((uint)flash_start_addr >> 8);
-            arr[2] = (byte)((uint)flash_start_addr >> 16);
-            arr[3] = (byte)((uint)flash_start_addr >> 24);
+            arr[1] = (byte)(flash_start_addr >> 8);
+            arr[2] = (byte)(flash_start_addr >> 16);
+            arr[3] = (byte)(flash_start_addr >> 24);
             arr[4] = (byte)(flash_end_addr);
-            arr[5] = (byte)((uint)flash_end_addr >> 8);
-            arr[6] = (byte)((uint)flash_end_addr >> 16);
-            arr[7] = (byte)((uint)flash_end_addr >> 24);
+            arr[5] = (byte)(flash_end_addr >> 8);
+            arr[6] = (byte)(flash_end_addr >> 16);
+            arr[7] = (byte)(flash_end_addr >> 24);
             arr[8] = flash_start_offset_addr;
             arr[9] = flash_end_offset_addr;
             arr[10] = flash_start_select;
             arr[11] = flash_end_select;
-            arr[12] = (byte)(int) reserved_addr;
-            arr[13] = (byte)((uint)reserved_addr >> 8);
-            arr[14] = (byte)((uint)reserved_addr >> 16);
-            arr[15] = (byte)((uint)reserved_addr >> 24);
+            arr[12] = (byte)reserved_addr;
+            arr[13] = (byte)(reserved_addr >> 8);
+            arr[14] = (byte)(reserved_addr >> 16);
+            arr[15] = (byte)(reserved_addr >> 24);
             arr[16] = timeout_count;
             arr[17] = flash_attr;
             arr[18] = userid;
@@ -84,7 +84,7 @@ namespace MeltaTec
         public XIPsetting setXipSetInfo(uint start_addr, uint end_addr)
         {
             XIPsetting info = new XIPsetting();
-            info.flash_start_addr = (uint)start_addr;
+            info.flash_start_addr = start_addr;
             info.flash_end_addr = end_addr;
             info.flash_start_offset_addr = 0x00;
             info.flash_end_offset_addr = 0x00;
@@ -138,7 +138,7 @@ namespace MeltaTec
         public void SetXipSetInfo(uint start_addr, uint end_addr)
         {
             this.xipSet = new XIPsetting();
-            xipSet.flash_start_addr = (uint)start_addr;
+            xipSet.flash_start_addr = start_addr;
             xipSet.flash_end_addr = end_addr;
             xipSet.flash_start_offset_addr = 0x00;
             xipSet.flash_end_offset_addr = 0x00;
