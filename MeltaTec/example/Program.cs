@@ -50,7 +50,7 @@ namespace MeltaTecExample
                 {
                     Console.Write(fw.signInfo.ToString());
                 }
-                return fw.firmware_type == 0xFF ? 1 : 0;
+                return fw.firmware_type == Const.FW_TYPE_UNKNOWN ? 1 : 0;
             }
             if (args.Length == 2 && cmd == "efuse")
             {

@@ -388,18 +388,18 @@ namespace MeltaTec
             int binCfgAddr = 0;
             switch (fwInfo.firmware_type)
             {
-                case 0x02:      //ota
-                    // For type 0x02 the block starts 48 + 856 bytes before the end of the image. 4
-                    // * 214 is 856, the same offset the single-argument overload writes out.
-                    binCfgAddr = binArray.Length - 48 - 4 * 214; //ota
-                    // 4 * 9 + 5 is 41: one leading zero byte plus 40 bytes copied from the image.
-                    payLoadLen = 4 * 9 + 5;
+                case Const.FW_TYPE_ENC:      //ota
+                    // For an encrypted image the block starts 48 + 856 bytes before the end of
+                    // the image, the same offset the single-argument overload writes out.
+                    binCfgAddr = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN; //ota
+                    // 41 bytes: one leading zero byte plus 40 bytes copied from the image.
+                    payLoadLen = Const.BLE_DFU_PROGRAM_START_LEN;
                     break;
-                case 0x00:      // dfu
-                    binCfgAddr = binArray.Length - 48;
-                    payLoadLen = 4 * 9 + 5;
+                case Const.FW_TYPE_UNENC:      // dfu
+                    binCfgAddr = binArray.Length - Const.BLE_IMG_INFO_LEN;
+                    payLoadLen = Const.BLE_DFU_PROGRAM_START_LEN;
                     break;
-                case 0xFF:      //test
+                case Const.FW_TYPE_UNKNOWN:      //test
                     return null;
                 default:
                     return null;
@@ -460,15 +460,15 @@ namespace MeltaTec
             int binCfgAddr = 0;
             switch (fwInfo.firmware_type)
             {
-                case 0x02:      //ota
-                    binCfgAddr = binArray.Length - 48 - 856; //ota
-                    payLoadLen = 41;
+                case Const.FW_TYPE_ENC:      //ota
+                    binCfgAddr = binArray.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN; //ota
+                    payLoadLen = Const.BLE_DFU_PROGRAM_START_LEN;
                     break;
-                case 0x00:      // dfu
-                    binCfgAddr = binArray.Length - 48;
-                    payLoadLen = 41;
+                case Const.FW_TYPE_UNENC:      // dfu
+                    binCfgAddr = binArray.Length - Const.BLE_IMG_INFO_LEN;
+                    payLoadLen = Const.BLE_DFU_PROGRAM_START_LEN;
                     break;
-                case 0xFF:      //test
+                case Const.FW_TYPE_UNKNOWN:      //test
                     return null;
                 default:
                     return null;

@@ -41,7 +41,7 @@ namespace MeltaTec
                 firmware_type = GetFirmwareType(arrFirmWare);
                 // A recognised type is the only case where the trailing blocks are parsed, so
                 // callers must check for 0xFF before using imgInfo or loadAddr.
-                if (firmware_type != 0xFF)
+                if (firmware_type != Const.FW_TYPE_UNKNOWN)
                 {
                     GetFirmwareInfo(arrFirmWare, firmware_type);
                 }
@@ -63,7 +63,7 @@ namespace MeltaTec
                 imgInfo = null;
                 signInfo = null;
 
-                firmware_type = 0xFF;
+                firmware_type = Const.FW_TYPE_UNKNOWN;
             }
         }
         /// <summary>
@@ -76,7 +76,7 @@ namespace MeltaTec
             {
                 //解析固件类型
                 firmware_type = GetFirmwareType(arrFirmware);
-                if (firmware_type != 0xFF)
+                if (firmware_type != Const.FW_TYPE_UNKNOWN)
                 {
                     GetFirmwareInfo(arrFirmware, firmware_type);
                 }
@@ -98,7 +98,7 @@ namespace MeltaTec
                 imgInfo = null;
                 signInfo = null;
 
-                firmware_type = 0xFF;
+                firmware_type = Const.FW_TYPE_UNKNOWN;
             }
         }
 
@@ -109,18 +109,18 @@ namespace MeltaTec
         void GetFirmwareInfo( byte[] arrFirmware, byte type )
         {
             arrFirmWare = arrFirmware;
-            arrImageInfo = new byte[48];
+            arrImageInfo = new byte[Const.BLE_IMG_INFO_LEN];
 
             loadAddr = 0;
 
             // Type 0 layout is [code][48-byte info]. For example, a 4096-byte image has its info
             // at bytes 4048..4095.
-            if (type == 0)
+            if (type == Const.FW_TYPE_UNENC)
             {
                 arrImageSign = null;
-                for (int k = 0; k < 48; k++)
+                for (int k = 0; k < Const.BLE_IMG_INFO_LEN; k++)
                 {
-                    arrImageInfo[k] = arrFirmware[arrFirmware.Length - 48 + k];
+                    arrImageInfo[k] = arrFirmware[arrFirmware.Length - Const.BLE_IMG_INFO_LEN + k];
                 }
                 imgInfo = new ImageInfo(arrImageInfo);
                 loadAddr = imgInfo.bootInfo.u32LoadAddr;
@@ -129,19 +129,19 @@ namespace MeltaTec
 
                 // The checksum excludes the 48-byte info trailer, so it covers the code bytes
                 // only.
-                checksum_fw = ArrPro.GetChecksum(arrFirmWare, 0, arrFirmWare.Length-48);
+                checksum_fw = ArrPro.GetChecksum(arrFirmWare, 0, arrFirmWare.Length-Const.BLE_IMG_INFO_LEN);
             }
-            else if (type == 2)
+            else if (type == Const.FW_TYPE_ENC)
             {
-                arrImageSign = new byte[856];
-                for (int k = 0; k < 856; k++)
+                arrImageSign = new byte[Const.BLE_ENC_INFO_LEN];
+                for (int k = 0; k < Const.BLE_ENC_INFO_LEN; k++)
                 {
-                    arrImageSign[k] = arrFirmware[arrFirmware.Length - 856 + k];
+                    arrImageSign[k] = arrFirmware[arrFirmware.Length - Const.BLE_ENC_INFO_LEN + k];
                 }
 
-                for (int k = 0; k < 48; k++)
+                for (int k = 0; k < Const.BLE_IMG_INFO_LEN; k++)
                 {
-                    arrImageInfo[k] = arrFirmware[arrFirmware.Length - 48 - 856 + k];
+                    arrImageInfo[k] = arrFirmware[arrFirmware.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN + k];
                 }
                 imgInfo = new ImageInfo(arrImageInfo);
                 loadAddr = imgInfo.bootInfo.u32LoadAddr;
@@ -162,42 +162,42 @@ namespace MeltaTec
             // going negative.
             if (arrFirmware.Length < 1024)
             {
-                return 0xFF;
+                return Const.FW_TYPE_UNKNOWN;
             }
 
             //解析无密固件类型
-            Int32 offset = arrFirmware.Length - 48;
+            Int32 offset = arrFirmware.Length - Const.BLE_IMG_INFO_LEN;
             // The magic is read little-endian from the first two bytes of the info block.
             ushort magic = (ushort)((arrFirmware[offset]) | (arrFirmware[offset + 1] << 8));
-            if (0x4744 == magic)
+            if (Const.TORLANEX_PATTERN == magic)
             {
                 // The comment field starts 28 bytes into the info block.
                 offsetComment = offset + 28;
 
-                return 0;
+                return Const.FW_TYPE_UNENC;
             }
 
             //解析加密固件类型
-            offset = arrFirmware.Length - 48 - 856;
+            offset = arrFirmware.Length - Const.BLE_IMG_INFO_LEN - Const.BLE_ENC_INFO_LEN;
             // The offset is set before the magic test, so it holds the signed-layout position even
             // when 0xFF is returned.
             offsetComment = offset + 28;
             magic = (ushort)((arrFirmware[offset]) | (arrFirmware[offset + 1] << 8));
-            if (0x4744 == magic)
+            if (Const.TORLANEX_PATTERN == magic)
             {
-                return 2;
+                return Const.FW_TYPE_ENC;
             }
 
-            return 0xFF;
+            return Const.FW_TYPE_UNKNOWN;
         }
 
         public override string ToString()
         {
-            if (firmware_type == 0)
+            if (firmware_type == Const.FW_TYPE_UNENC)
             {
                 return "TORLANEX firmware:    unencrypted \r\n";
             }
-            else if (firmware_type == 2)
+            else if (firmware_type == Const.FW_TYPE_ENC)
             {
                 return "TORLANEX firmware:    encrypted \r\n";
             }
