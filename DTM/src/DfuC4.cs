@@ -305,7 +305,7 @@ namespace DTM
         public byte[] WriteRegisterFrameBuild(uint addr, uint Data)
         {
             byte[] framearray = new byte[18];
-            int cmd = 17;
+            int cmd = Const.BLE_DFU_RAM_WRITE;
             int len = 10;
             int data_len = 4;
             int check_sum = 0;
@@ -340,7 +340,7 @@ namespace DTM
         {
             byte[] arrayData = null;
             int i = 0;
-            int cmd = 17;
+            int cmd = Const.BLE_DFU_RAM_WRITE;
             // write_len is the chunk plus 4 address bytes and 2 count bytes. For len 256 the
             // length field is 262 and the array holds 270 bytes.
             int write_len = len + 6;
@@ -419,7 +419,7 @@ namespace DTM
         public byte[] ReadRegisterFrameBuild(uint addr, ushort data_len)
         {
             byte[] framearray = new byte[14];
-            int cmd = 18;
+            int cmd = Const.BLE_DFU_RAM_READ;
             int len = 6;
             int check_sum = 0;
             uint i = 0;
