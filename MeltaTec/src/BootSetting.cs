@@ -170,7 +170,7 @@ namespace MeltaTec
         /// <summary>
         /// Same as above, but uses the J-Link start address 0x110 and a range of sec bytes.
         /// </summary>
-        public byte[] ToArr(int sec)
+        public byte[] ToString(int sec)
         {
             //配置xip 为jlink调试；
             xipSet = new XIPsetting();
